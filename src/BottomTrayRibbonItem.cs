@@ -1,0 +1,320 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class BottomTrayRibbonItem : MonoBehaviour
+{
+    private bool started;
+
+    private Transform trans;
+
+    private BoxCollider boxCol;
+
+    private MTouch touch;
+
+    private Vector3 orgPos;
+
+    private Quaternion orgRot;
+
+    private Quaternion curRot;
+
+    private Quaternion upsideDownRot;
+
+    private Vector3 orgScale;
+
+    private Vector3 lastP;
+
+    private float lastDiff;
+
+    private float lastShake;
+
+    private bool waitingForSound;
+
+    private bool outsideTray;
+
+    private float lastDrip;
+
+    public float SoundEffectDelay;
+
+    private BottomTrayRibbonItem.DragState dragState;
+
+    private Vector2 firstTouchPos;
+
+    private bool longPressing;
+
+    private Vector3 targetAttachScale;
+
+    private Vector3 attachScale;
+
+    public Vector3 Onrotation;
+
+    public int idx;
+
+    private List<Vector3> readMeshVertex;
+
+    public GameObject readMeshVertexObject;
+
+    private float decoRotYVal;
+
+    public GameObject playBtn;
+
+    public bool isExItem;
+
+    public int ExItemNum;
+
+    public bool isPossible = true;
+
+    private bool isFirst = true;
+
+    public Texture ribbonTexture;
+
+    private Collider curCollider;
+
+    private void Start()
+    {
+        started = true; ;
+        boxCol = GetComponent<BoxCollider>();
+        trans = transform;
+        orgPos = trans.localPosition;
+        orgRot = trans.localRotation;
+        orgScale = trans.localScale;
+        curRot = orgRot;
+        readMeshVertex = new List<Vector3>();
+        Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(OnTouch), TouchWoosun.TRAY_ITEMS);
+        Singleton<BottomDecoSunbanJojulja>.Instance.OnBottomSunbanOpen += OnBottomSunbanOpen;
+        Singleton<BottomDecoSunbanJojulja>.Instance.OnBottomSunbanClosed += OnBottomSunbanClosed;
+        MaterialPropertyBlock materialPropertyBlock = new MaterialPropertyBlock();
+        materialPropertyBlock.SetTexture(Shader.PropertyToID("_MainTex"), ribbonTexture);
+        base.transform.GetComponent<MeshRenderer>().SetPropertyBlock(materialPropertyBlock);
+
+
+        UpdatePossible();
+    }
+
+    private void OnBottomSunbanOpen()
+    {
+        if (LocalDataController.Instance.GetUnlockItem() == 1)
+        {
+            isPossible = true;
+            if (playBtn != null)
+            {
+                Destroy(playBtn);
+            }
+        }
+    }
+
+    private void OnBottomSunbanClosed()
+    {
+    }
+
+    private void UpdatePossible()
+    {
+        if (isExItem)
+        {
+            if (!LocalDataController.Instance.ExDecoBoxPossible(ExItemNum))
+            {
+                if (LocalDataController.Instance.GetUnlockItem() != 1)
+                {
+                    SpawnPlayBtn();
+                }
+                isPossible = false;
+            }
+            else
+            {
+                isPossible = true;
+            }
+        }
+    }
+
+    public void SpawnPlayBtn()
+    {
+        if (LocalDataController.Instance.GetUnlockItem() == 1)
+        {
+            return;
+        }
+        playBtn = Instantiate(Singleton<GuiJojulja>.Instance.playButton, trans.parent);
+        playBtn.layer = 10;
+
+        Vector3 p = trans.position;
+        p.y += 0.0035f;
+        playBtn.transform.localPosition = new Vector3(0.015f, 0.0068f, 0.0023f);
+        playBtn.transform.localScale = new Vector3(0.003623831f, 0.003623831f, 0.003623831f);
+        playBtn.transform.rotation = Quaternion.Euler(new Vector3(-180, 90, 180));
+
+        playBtn.GetComponent<PlayAdsButton>().curObj = this.gameObject;
+    }
+
+    public void UnlockItem()
+    {
+        isPossible = true;
+        LocalDataController.Instance.SetDecoBox(ExItemNum);
+    }
+
+    private void OnTrayClose()
+    {
+    }
+
+    private bool CheckTouch(MTouch touch)
+    {
+        RaycastHit raycastHit;
+        return boxCol.Raycast(touch.ToRay(Singleton<SunbanCamera>.Instance.Cam), out raycastHit, 1000f);
+    }
+
+    public void OnTouch(List<MTouch> touches)
+    {
+        if (Singleton<GiguJojulja>.Instance == null)
+            return;
+
+
+        if (touch == null)
+        {
+            touch = TouchSystem.FilterTouch(MTouchState.Press, CheckTouch);
+            if (touch == null || longPressing)
+            {
+                return;
+            }
+
+            if (this.transform.parent.childCount > 1)
+            {
+                playBtn.GetComponent<PlayAdsButton>().OnRelease();
+                touch = null;
+                return;
+            }
+
+            if (!isPossible)
+            {
+                return;
+            }
+
+            dragState = DragState.LIMITED;
+            touch.Used = true;
+            touch.UserData = this;
+            waitingForSound = true;
+            firstTouchPos = touch.ScreenPositionAtDepthOnPlane(Singleton<SunbanJojulja>.Instance.TrayShelf.position.z - 2f, Singleton<SunbanCamera>.Instance.Cam);
+
+            StartCoroutine("LongTouch");
+        }
+        else if (touch.State == MTouchState.Release)
+        {
+
+            RaycastHit hit;
+            if (Singleton<DecoDishJojulja>.Instance != null && Singleton<DecoDishJojulja>.Instance.boxCollider.Raycast(touch.ToRay(Singleton<GameCamera>.Instance.getCam()), out hit, 1000f))
+            {
+                Transform boxTransform = Singleton<DecoDishJojulja>.Instance.togoBox.transform;
+                boxTransform.GetChild(3).GetChild(0).GetChild(0).GetComponent<MeshRenderer>().material.SetTexture("_MainTex", ribbonTexture);
+                Singleton<EumsikJojulja>.Instance.curTogoBoxRibbonTexture = ribbonTexture;
+            }
+
+            isFirst = true;
+            touch = null;
+            lastP = Vector3.zero;
+            curCollider = null;
+            StopLongPress();
+        }
+    }
+
+    private void StopLongPress()
+    {
+        StopCoroutine("LongTouch");
+        longPressing = false;
+    }
+
+    private void Update()
+    {
+        if (Singleton<GiguJojulja>.Instance == null)
+        { return; }
+        float a = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
+        targetAttachScale = new Vector3(orgScale.x * a, orgScale.y * a, orgScale.z * a);
+        Quaternion lhs = trans.localRotation;
+        attachScale = trans.localScale;
+        float num = Time.deltaTime * 30f;
+        if (touch != null)
+        {
+            Vector3 zero = trans.position;
+            if (dragState == DragState.LIMITED)
+            {
+            }
+            if (dragState == DragState.FULL)
+            {
+                RaycastHit raycastHit;
+                if (!Singleton<BottomDecoSunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out raycastHit, 1000f))
+                {
+                    if (!Singleton<BottomDecoSunbanJojulja>.Instance.IsClosed)
+                    {
+                        Singleton<BottomDecoSunbanJojulja>.Instance.CloseP();
+                        Singleton<GuiJojulja>.Instance.ShowBackBtn();
+                    }
+                    upsideDownRot = Quaternion.identity * Quaternion.Euler(Onrotation);
+                    Vector3 vector;
+                    if (Singleton<GiguJojulja>.Instance.TrayParallel)
+                    {
+                        vector = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
+                    }
+                    else
+                    {
+                        vector = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
+                    }
+
+
+
+                    zero = Vector3.Lerp(zero, vector, num);
+                    curRot = Quaternion.Slerp(curRot, upsideDownRot, num);
+                    attachScale = Vector3.Lerp(attachScale, targetAttachScale, num);
+                    float num2;
+                    bool flag;
+                    if (Singleton<GiguJojulja>.Instance.TrayParallel)
+                    {
+                        num2 = lastP.z - zero.z;
+                        flag = (num2 > 0f && lastDiff < 0f);
+                    }
+                    else
+                    {
+                        num2 = lastP.x - zero.x;
+                        flag = (num2 < 0f && lastDiff > 0f);
+                    }
+                    lastDiff = num2;
+                    lastP = zero;
+                }
+                else
+                {
+                    Vector3 vector2 = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
+                    zero = Vector3.Lerp(zero, vector2, num);
+                    curRot = Quaternion.Slerp(curRot, orgRot, num);
+                    attachScale = Vector3.Lerp(attachScale, orgScale, num);
+                    lastP = Vector3.zero;
+                }
+            }
+
+            trans.position = zero;
+        }
+        else
+        {
+            Vector3 vector3 = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
+            curRot = Quaternion.Slerp(curRot, orgRot, Time.deltaTime * 12.5f);
+            attachScale = Vector3.Lerp(attachScale, orgScale, num);
+            trans.localPosition = vector3;
+            lastP = Vector3.zero;
+        }
+
+        trans.localRotation = curRot;
+        trans.localScale = attachScale;
+    }
+
+    private IEnumerator LongTouch()
+    {
+        yield return new WaitForSeconds(0.1f);
+        if (touch != null && touch.State == MTouchState.Hold)
+        {
+            dragState = DragState.FULL;
+        }
+        yield return null;
+        yield break;
+    }
+
+    private enum DragState
+    {
+        LIMITED,
+        FULL
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GlazingHolder : MonoBehaviour {
+
+
+    void Start ()
+    {
+    }
+    
+    void Update () 
+    {
+
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PackageMesh : MonoBehaviour
+{
+    public EumsikBoksa packagePrint;
+}

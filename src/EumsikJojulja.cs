@@ -638,7 +638,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 	{
 		foreach (MTouch item in touches)
 		{
-			if (item.State == MTouch.Began)
+			if (item.State == MTouchState.Press)
 			{
 				RaycastHit[] hits = Physics.SphereCastAll(item.ToRay(Singleton<GameCamera>.Instance.GetComponent<Camera>()), fingerSize, 1000);
 				Collider selectedFoodCollider = null;

@@ -122,7 +122,7 @@ public class FryingPanController : Singleton<FryingPanController>
                 RaycastHit hit;
                 Collider trayButton = Singleton<GuiJojulja>.Instance.trayRootButton.GetComponent<TrayButton>().col;
                 bool rayNotHitTray = trayButton.Raycast(i.ToRay(Singleton<GUICamera>.Instance.getCam()), out hit, 1000f) == false;
-                if (i.Used == false && i.State == MTouchState.Touch && rayNotHitTray)
+                if (i.Used == false && i.State == MTouchState.Press && rayNotHitTray)
                 {
                     Vector3 v = i.ScreenPositionAtDepthOnPlane(0);
                     touch = i;

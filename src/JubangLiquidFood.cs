@@ -171,7 +171,7 @@ public class JubangLiquidFood : MonoBehaviour
     {
 
         Singleton<EumsikJojulja>.Instance.CreateLiquidInSikdang(this.trans.parent, this.Instance, touch, this.trans.position,
-            this.trans.rotation);
+            this.trans.rotation, false);
         this.Spot.JpLiquidFoods.Remove(this);
 
         GameObject.Destroy(this.gameObject);

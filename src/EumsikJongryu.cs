@@ -1,0 +1,6 @@
+// The kind of a food blueprint.
+public enum EumsikJongryu
+{
+	NORMAL,
+	EGG
+}

@@ -1,0 +1,6 @@
+// Marks the glazing tool's press (GlazingController.glPressure).
+using UnityEngine;
+
+public class GlazingPressure : MonoBehaviour
+{
+}

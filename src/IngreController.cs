@@ -1,0 +1,7 @@
+// The fridge's ingredient area.
+using UnityEngine;
+
+public class IngreController : Singleton<IngreController>
+{
+	public Collider IngreArea;
+}

@@ -1,0 +1,5 @@
+// The character the title screen chose for the next scene.
+public class JuingongBurugi
+{
+	public static Character CharacterToLoad;
+}

@@ -1,0 +1,7 @@
+public enum MTouchState
+{
+	Press,
+	Hold,
+	Release,
+	Touch
+}

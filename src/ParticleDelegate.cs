@@ -1,0 +1,6 @@
+// Marks a particle system whose hits a tray item is told of (SunbanHangmok.OnParticleHit).
+using UnityEngine;
+
+public class ParticleDelegate : MonoBehaviour
+{
+}

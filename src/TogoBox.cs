@@ -1,0 +1,13 @@
+using UnityEngine;
+
+// Take-out box put over a decorated chocolate on the tray.
+public class TogoBox : MonoBehaviour
+{
+	public Transform lid;
+	public Vector3 openAngles = new Vector3(-110f, 0f, 0f);
+
+	public void SetOpen()
+	{
+		lid.localRotation = Quaternion.Euler(openAngles);
+	}
+}

@@ -1,0 +1,4 @@
+// The topping tool; its presence puts cream on chocolate foods.
+public class TopingController : Singleton<TopingController>
+{
+}

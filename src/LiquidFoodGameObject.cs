@@ -50,6 +50,7 @@ public class LiquidFoodGameObject : MonoBehaviour
 		tgColor = color;
 		Scale = Maegae3.UnitaryMul(Scale, scale);
 		attachScale = quickInit ? 1f : 0.2f;
+		trans.localScale = Scale * attachScale;
 		base.gameObject.layer = layer;
 	}
 

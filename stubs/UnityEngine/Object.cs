@@ -117,7 +117,7 @@ namespace UnityEngine
 
 		static bool Serialized(FieldInfo f)
 		{
-			return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, false);
+			return !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, false);
 		}
 
 		static bool Serializable(Type t, bool elem)
@@ -126,8 +126,10 @@ namespace UnityEngine
 			if (!elem && t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType(), true);
 			if (!elem && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0], true);
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsAbstract || t.IsInterface || t.IsGenericType || t.IsArray || t.IsPointer) return false;
-			return t.Assembly == typeof(Object).Assembly || ((t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly);
+			return t.Assembly == typeof(Object).Assembly || UserSerializable(t);
 		}
+
+		static bool UserSerializable(Type t) { return t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly; }
 
 		static readonly Dictionary<Type, bool> plain = new Dictionary<Type, bool>();
 		static bool Plain(Type t)
@@ -165,7 +167,7 @@ namespace UnityEngine
 				else foreach (DictionaryEntry e in (IDictionary)v) ((IDictionary)n).Add(Copy(e.Key, map), Copy(e.Value, map));
 				return n;
 			}
-			if (v is Delegate || !(t.IsValueType || t.Assembly == typeof(Object).Assembly || (t.Attributes & TypeAttributes.Serializable) != 0 && t.Assembly != typeof(object).Assembly)) return v;
+			if (v is Delegate || !(t.IsValueType || t.Assembly == typeof(Object).Assembly || UserSerializable(t))) return v;
 			var c = memberwise.Invoke(v, null);
 			if (!t.IsValueType) map[v] = c;
 			for (var bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)

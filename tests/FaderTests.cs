@@ -6,7 +6,7 @@ public class FaderTests
 	static FadingJojulja MakeFader(float lerpTime)
 	{
 		var quad = new GameObject("fadeQuad");
-		quad.AddComponent<MeshRenderer>();
+		quad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
 		var go = new GameObject("fader");
 		go.SetActive(false);
 		var fader = go.AddComponent<FadingJojulja>();

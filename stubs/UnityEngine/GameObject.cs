@@ -7,7 +7,7 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> comps = new List<Component>();
-		internal bool active = true;
+		internal bool active = true, prefab;
 		readonly Transform tr;
 
 		public int layer { get; set; }
@@ -25,7 +25,7 @@ namespace UnityEngine
 		public Transform transform => tr;
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
-		public bool activeInHierarchy => active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => active && !prefab && (tr.parent == null || tr.parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value)
 		{

@@ -44,6 +44,8 @@ namespace UnityEngine
 		public static void SetTouches(params Touch[] t) { touches = t ?? new Touch[0]; }
 		public static Touch Touch(int fingerId, Vector2 pos, TouchPhase phase) { return new Touch { fingerId = fingerId, position = pos, phase = phase }; }
 		public static void PressKey(KeyCode k) { keysNext.Add(k); }
+		// Takes a GameObject and its children out of the scene: it gets no calls and is found by no search, and serves as a prefab.
+		public static void MakePrefab(GameObject go) { go.prefab = true; var all = new List<GameObject>(); Subtree(go, all); objects.RemoveAll(all.Contains); }
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
 		internal static IEnumerable<GameObject> AllGameObjects()

@@ -184,7 +184,7 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 		else if (scrollTouch.State == MTouchState.Hold)
 		{
             curScrollPos = scrollTouch.ScreenPositionAtDepthOnCameraPlane(magnitude - 0.03f, Singleton<SunbanCamera>.Instance.Cam);
-			float z = orgHolder.x - (orgScrollPos.x - curScrollPos.x);
+			float z = -orgHolder.z - (orgScrollPos.x - curScrollPos.x);
 			PlateHolder.transform.localPosition = new Vector3(orgHolder.x, orgHolder.y, 0f - z);
 		}
 		else if (scrollTouch.State == MTouchState.Release)

@@ -148,7 +148,7 @@ public class CalJojulja : MonoBehaviour {
 	}
 	
 	void SliceFoodGameObject(EumsikMulchae fgo, Vector3 start, Vector3 end) {
-		Vector3 intersectionPoint = start + end/2;
+		Vector3 intersectionPoint = (start + end)/2;
 
 		EumsikGakChae food = fgo.Instance;
 

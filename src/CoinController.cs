@@ -57,6 +57,7 @@ public class CoinController : MonoBehaviour
         Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<PicaSoriJungsim>.Instance.removeCoin, 1f, -1f);
         LocalDataController.Instance.SetHeartNum(LocalDataController.Instance.GetHeartNum() + 1);
         Singleton<GuiJojulja>.Instance.heartButton.GetComponent<HeartButton>().UpdateText();
+        Singleton<GuiJojulja>.Instance.coinPocketButton.GetComponent<CoinPocketButton>().UpdateText();
         bombPtc.Emit(100);
         upPtc.Stop();
         isFalling = true;

@@ -141,6 +141,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 		activeLiquidFood = new List<LiquidFoodInstance>();
 		tableLiquidFood = new List<LiquidFoodInstance>();
 		liftOffset = BaseLiftOffset;
+		fingerSize = BaseFingerSize;
 		_MainTex = Shader.PropertyToID("_MainTex");
 		_SecTex = Shader.PropertyToID("_SecTex");
 		_Blend = Shader.PropertyToID("_Blend");
@@ -508,7 +509,6 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 		
 		if (activeFood.Contains(food)){
 			activeFood.Remove(food);
-			if (activeFood.Count == 1 && Singleton<SceneLoader>.Instance.currentScene != SceneLoader.SceneList.Sikdang){activeFood.Clear();}	
 		}
 		if (tableFood.Contains(food))
 			tableFood.Remove(food);

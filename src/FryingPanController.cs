@@ -309,7 +309,7 @@ public class FryingPanController : Singleton<FryingPanController>
         {
             if (fgo.Object == null)
             {
-                return;
+                continue;
             }
 
             if (fgo.Object.transform.position.y < PanTransform.position.y + 0.1f)
@@ -322,7 +322,7 @@ public class FryingPanController : Singleton<FryingPanController>
         {
             if (fgo.Object == null)
             {
-                return;
+                continue;
             }
 
             if (fgo.Object.transform.position.y < PanTransform.position.y + 0.1f)

@@ -189,6 +189,8 @@ public class GiguLoader : Singleton<GiguLoader>
 
     IEnumerator DelayCo()
     {
-        yield return new WaitForSeconds(1);
+        yield return null;
+        if (GiguJojulja.Instance != null)
+            MoveCamera(GiguJojulja.Instance.targetCam);
     }
 }

@@ -149,7 +149,7 @@ public class GradeUI : Singleton<GradeUI>
 			gradeA.SetTextMesh(gradeANum, gradeANum);
 			gradeB.SetTextMesh(gradeBNum, gradeBNum);
 			gradeC.SetTextMesh(gradeCNum, gradeCNum);
-			gradeD.SetTextMesh(gradeCNum, gradeCNum);
+			gradeD.SetTextMesh(gradeDNum, gradeDNum);
 		}
 
 		Debug.Log(LocalDataController.Instance.GetGradeNum());

@@ -60,6 +60,7 @@ public class GuiJojulja : Singleton<GuiJojulja>
 
 	void Start()
 	{
+		Init();
 		FadingJojulja.FadedToClear += ShowSikdangBtn;
 		FadingJojulja.FadeToClearFromWhite();
 

@@ -1,16 +1,10 @@
-// The mixer tool: its bowl, and an alert mark shown once something has fallen into the bowl.
+// The mixer tool: its bowl, and a flag raised once an egg has been cracked into the bowl.
 using UnityEngine;
 
 public class MixerController : Singleton<MixerController>
 {
 	public MixerBowlController mxBowl;
-	public GameObject alertMark;
 
 	[HideInInspector]
 	public bool alertOn;
-
-	void Update()
-	{
-		alertMark.SetActive(alertOn);
-	}
 }

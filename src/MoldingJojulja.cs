@@ -1,5 +1,5 @@
-// The molding tool: when the bottom tray closes the main mould slides in under the batter jug and, while the jug
-// holds batter, takes a quarter of it (jsg counts the moulds, at most four); when the tray opens it slides back.
+// The molding tool: the main mould slides in under the batter jug when the bottom tray closes and back when it opens;
+// jsg counts the moulds the lever has poured.
 using UnityEngine;
 
 public class MoldingJojulja : Singleton<MoldingJojulja>
@@ -25,13 +25,6 @@ public class MoldingJojulja : Singleton<MoldingJojulja>
 	public void SetMainTulReady()
 	{
 		targetPos = defaultPos + readyOffset;
-
-		ZubGiMixture mixture = Singleton<ZubGiMixture>.Instance;
-		if (mixture != null && mixture.IsFilled() && !mixture.IsFilling() && jsg.moldingCnt < 4)
-		{
-			jsg.moldingCnt++;
-			mixture.StartEmptyFilling();
-		}
 	}
 
 	public void SetMainTulDefault()

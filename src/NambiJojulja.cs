@@ -132,9 +132,7 @@ public class NambiJojulja : Singleton<NambiJojulja>
 		{
 			if (eumsikGakChae.Object == null)
 			{
-				// This return ends the whole method. Foods later in the list, and all liquids, get
-				// no effect this frame.
-				return;
+				continue;
 			}
 			// A solid counts as in the pot when it is within 1 unit above the tool, or anywhere
 			// below it. Liquids use a 0.1 margin instead.
@@ -148,7 +146,7 @@ public class NambiJojulja : Singleton<NambiJojulja>
 		{
 			if (liquidFoodInstance.Object == null)
 			{
-				return;
+				continue;
 			}
 			if (liquidFoodInstance.Object.transform.position.y < this.tool.position.y + 0.1f)
 			{

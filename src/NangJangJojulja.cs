@@ -156,7 +156,7 @@ public class NangJangJojulja : Singleton<NangJangJojulja>
 			else if (dragDir == 1)
 			{
 				v3_TargetPos.z = Mathf.Clamp(orgPos.z + (v3_CurrentPos.z - touchOrgPos.z), maxZ, closedZ);
-				touchDirectionZ = v3_TargetPos.z - trans.position.z;
+				touchDirectionZ = trans.position.z - v3_TargetPos.z;
 				trans.position = Vector3.Lerp(trans.position, v3_TargetPos, Time.deltaTime * 10);
 			}
 			else

@@ -185,6 +185,7 @@ public class ObeunJojulja : Singleton<ObeunJojulja>
 	void CookFinised()
 	{
 		StartCoroutine("Open");
+		StartCoroutine("FinishRigid");
 		CookingTime = 0f;
 	}
 

@@ -221,6 +221,7 @@ public class ParticleEffect : MonoBehaviour
 		
 		foreach (ParticleSystem part in parts)
 		{
+			part.startColor = startColor;
 			part.Play ();
 		}
 		

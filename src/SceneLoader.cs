@@ -1,4 +1,5 @@
-// Which scene is loaded (set on the scene's object); OnSceneLoaded is raised when it starts.
+// Which scene is loaded (set on the scene's object); OnSceneLoaded is raised a frame after it starts, once every object of the scene has started.
+using System.Collections;
 using UnityEngine;
 
 public class SceneLoader : Singleton<SceneLoader>
@@ -15,8 +16,9 @@ public class SceneLoader : Singleton<SceneLoader>
 
 	public SceneList currentScene;
 
-	void Start()
+	IEnumerator Start()
 	{
+		yield return null;
 		if (OnSceneLoaded != null)
 			OnSceneLoaded();
 	}

@@ -2,7 +2,9 @@
  * Collects the frame's touches from its MTouchProxy (SubmitTouch) and hands the list to the
  * registered delegates in TouchWoosun order, only in frames that have touches. A press already
  * marked Used is not offered again by FilterTouch; held touches are offered whether Used or not,
- * since holders (the tray, the mouth, a plate) look for touches that a food drag owns.
+ * since holders (the tray, the mouth, a plate) look for touches that a food drag owns. FilterTouch
+ * without a state offers Used touches only when includeUsed is true, so a tray's scroll leaves an
+ * item's drag alone.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -77,9 +79,9 @@ public class TouchSystem : Singleton<TouchSystem>
 		return FilterTouch(Instance.touches, state, condition, markUsed);
 	}
 
-	public static MTouch FilterTouch(TouchCondition condition, bool markUsed = false)
+	public static MTouch FilterTouch(TouchCondition condition, bool includeUsed = true)
 	{
-		return FilterTouch(Instance.touches, condition, markUsed);
+		return FilterTouch(Instance.touches, condition, includeUsed);
 	}
 
 	public static MTouch FilterTouch(List<MTouch> touches, MTouchState state, TouchCondition condition, bool markUsed = false)
@@ -95,15 +97,12 @@ public class TouchSystem : Singleton<TouchSystem>
 		return null;
 	}
 
-	public static MTouch FilterTouch(List<MTouch> touches, TouchCondition condition, bool markUsed = false)
+	public static MTouch FilterTouch(List<MTouch> touches, TouchCondition condition, bool includeUsed = true)
 	{
 		foreach (MTouch touch in touches)
 		{
-			if (!condition(touch))
-				continue;
-			if (markUsed)
-				touch.Used = true;
-			return touch;
+			if ((includeUsed || !touch.Used) && condition(touch))
+				return touch;
 		}
 		return null;
 	}

@@ -262,6 +262,12 @@ public class TulController : Singleton<TulController>
 
     public IEnumerator ZubStart()
     {
+        if (this.currentTul != null && !this.currentTul.transform.GetChild(0).gameObject.activeSelf)
+        {
+            Singleton<MoldingJojulja>.Instance.jsg.moldingCnt++;
+            this.zubGiMixture.StartEmptyFilling();
+            this.currentTul.transform.GetChild(0).gameObject.SetActive(true);
+        }
         yield return null;
     }
 

@@ -11,7 +11,7 @@ public class TulFoodDrag : MonoBehaviour
 
     private Transform trans;
 
-    private CanFoodGameObject foodGo;
+    private TulFoodGameObject foodGo;
 
     private Collider col;
 
@@ -61,7 +61,7 @@ public class TulFoodDrag : MonoBehaviour
         this.trans = base.transform;
         this.curDragPos = this.trans.position;
         this.col = base.GetComponent<BoxCollider>();
-        this.foodGo = base.GetComponent<CanFoodGameObject>();
+        this.foodGo = base.GetComponent<TulFoodGameObject>();
         this.EumsikJojulja = Singleton<EumsikJojulja>.Instance;
         Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(this.OnTouch), TouchWoosun.FOOD);
         this.DepthToCamera = (this.trans.position - GameCamera.Instance.transform.position).magnitude;
@@ -184,7 +184,7 @@ public class TulFoodDrag : MonoBehaviour
         this.timeSinceTouch = 0f;
         if (this.foodGo == null)
         {
-            this.foodGo = base.GetComponent<CanFoodGameObject>();
+            this.foodGo = base.GetComponent<TulFoodGameObject>();
         }
         if (this.foodGo == null)
         {

@@ -16,7 +16,7 @@ public class TulFoodGameObject : MonoBehaviour
 	[HideInInspector]
 	public Vector3 Scale;
 	[HideInInspector]
-	public CanFoodDrag drag;
+	public TulFoodDrag drag;
 	[HideInInspector]
 	public BoxCollider colBox;
 	[HideInInspector]
@@ -51,7 +51,7 @@ public class TulFoodGameObject : MonoBehaviour
 		eating = false;
 		trans = transform;
 		EumsikJojulja = Singleton<EumsikJojulja>.Instance;
-		drag = GetComponent<CanFoodDrag>();
+		drag = GetComponent<TulFoodDrag>();
 		colBox = GetComponent<BoxCollider>();
 		TestRadius = 1.5f;
 		go = gameObject;

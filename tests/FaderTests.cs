@@ -3,7 +3,7 @@ using Xunit;
 
 public class FaderTests
 {
-	static FadingJojulja MakeFader(float lerpTime)
+	internal static FadingJojulja MakeFader(float lerpTime)
 	{
 		var quad = new GameObject("fadeQuad");
 		quad.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
@@ -33,5 +33,33 @@ public class FaderTests
 		Assert.Equal(1f, mat.color.a, 3);
 		Assert.False(fader.fadeing);
 		Assert.Equal(1, fired);
+	}
+
+	[Fact]
+	public void Job5_BackKeyAndHomeButtonSaveLastTimeFadeAndLoadDoip()
+	{
+		foreach (bool key in new[] { true, false })
+		{
+			Host.Reset();
+			Host.RegisterScene("Doip", () => { });
+			var gui = Issue7Tests.Hub(SceneLoader.SceneList.Sikdang);
+			Host.RunSeconds(1f);
+			if (key)
+				Host.PressKey(KeyCode.Escape);
+			else
+			{
+				Vector2 p = GUICamera.Instance.getCam().WorldToScreenPoint(gui.homeButton.transform.GetChild(0).position);
+				Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
+			}
+			Host.RunFrames(1);
+			Host.SetTouches();
+			Assert.True(PlayerPrefs.HasKey("LastTime"));
+			Host.RunSeconds(0.3f);
+			Assert.True(PicaJojulja.Instance.FadingJojulja.fadeing);
+			Assert.Empty(Host.LoadedLevels.FindAll(l => l == "Doip"));
+			Host.RunSeconds(1f);
+			Assert.Single(Host.LoadedLevels.FindAll(l => l == "Doip"));
+			Assert.Null(Object.FindObjectOfType<GuiJojulja>());
+		}
 	}
 }

@@ -19,7 +19,7 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public RigidbodyConstraints constraints { get; set; }
 		public Vector3 velocity { get; set; }
-		public void AddForce(Vector3 force) => this.force += force;
+		public void AddForce(Vector3 force) { if (!isKinematic) this.force += force; }
 		public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z));
 
 		internal override void EngineFixedUpdate()

@@ -1,0 +1,317 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Issue 9, jobs 15 to 18: mixer, batter jug and moulds, chilling fridge, packaging machine.
+public class Issue9aTests
+{
+	static Camera cam;
+	static EumsikJojulja ej;
+
+	static GameObject Go(string name, GameObject parent = null, float x = 0f, float y = 0f)
+	{
+		var g = new GameObject(name);
+		if (parent != null) g.transform.SetParent(parent.transform);
+		g.transform.position = new Vector3(x, y, 0f);
+		return g;
+	}
+
+	static T Add<T>(GameObject g, float size = 0f) where T : Component
+	{
+		var c = g.AddComponent<T>();
+		if (c is BoxCollider b) b.size = Vector3.one * size;
+		if (c is Renderer r) r.sharedMaterial = new Material(Shader.Find("Diffuse"));
+		return c;
+	}
+
+	static GameObject Prefab(string name)
+	{
+		var g = Go(name);
+		Add<MeshRenderer>(g);
+		Host.MakePrefab(g);
+		return g;
+	}
+
+	// The kitchen a tool scene is loaded into: camera, touches, sounds, food controller; its HUD, loader and trays stay idle.
+	static void Kitchen()
+	{
+		Host.Reset();
+		var c = Go("camera", null, 0f, 0f);
+		c.transform.position = new Vector3(0f, 0f, -1f);
+		c.tag = "MainCamera";
+		cam = Add<Camera>(c);
+		Add<GameCamera>(c);
+		Add<SunbanCamera>(c);
+		Add<TouchSystem>(Go("touch"));
+		Add<GuiJojulja>(Go("gui")).enabled = false;
+		Add<GiguLoader>(Go("loader")).enabled = false;
+		Add<SunbanJojulja>(Go("tray")).enabled = false;
+		var bottom = Add<BottomSunbanJojulja>(Go("bottomTray"));
+		bottom.enabled = false;
+		bottom.inkItems = Go("ink"); bottom.tulItems = Go("tul"); bottom.packageItems = Go("package");
+		Add<SceneLoader>(Go("scene"));
+		var snd = Go("sound");
+		Add<SoriJojulja>(snd);
+		var bank = Add<PicaSoriJungsim>(snd);
+		foreach (var f in typeof(PicaSoriJungsim).GetFields())
+			f.SetValue(bank, Activator.CreateInstance(f.FieldType));
+		ej = Add<EumsikJojulja>(Go("food"));
+		ej.MixtureMaterial = ej.Liquid = ej.FoodFrontMaterial = new Material(Shader.Find("Food"));
+		var fp = Go("foodPrefab");
+		Add<MeshCollider>(fp);
+		Add<Rigidbody>(fp).useGravity = false; // the stand-in has no floor to rest on
+		Add<FSBodyComponent>(fp);
+		Add<EumsikMulchae>(fp);
+		Add<EumsikKkulGi>(fp);
+		Host.MakePrefab(fp);
+		ej.FoodPrefab = fp;
+		var tool = Add<GiguJojulja>(Go("tool"));
+		tool.targetCam = Add<Camera>(Go("toolCam")).transform;
+		tool.targetCam.position = c.transform.position;
+		tool.tool = tool.toolGigu = tool.spawnPos = tool.transform;
+		tool.foodScale = 1f;
+	}
+
+	static EumsikBoksa Blueprint(Color liquid)
+	{
+		var b = Add<EumsikBoksa>(Go("blueprint"));
+		b.LiquidColor = liquid;
+		return b;
+	}
+
+	// As the tray does when food is dropped on the tool.
+	static EumsikGakChae Food(EumsikBoksa b, float y = 0f)
+	{
+		var f = new EumsikGakChae(b, 1, true);
+		Call("CreateFood", f, null, new Vector3(0f, y, 0f), Quaternion.identity, false, false, 13);
+		return f;
+	}
+
+	static void Call(string name, params object[] args)
+	{
+		typeof(EumsikJojulja).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(ej, args);
+	}
+
+	static Vector2 Screen(GameObject g) { return cam.WorldToScreenPoint(g.transform.position); }
+
+	static void Touch(Vector2 p, TouchPhase phase, int frames = 1)
+	{
+		Host.SetTouches(Host.Touch(0, p, phase));
+		Host.RunFrames(frames);
+	}
+
+	static void Tap(GameObject g)
+	{
+		Touch(Screen(g), TouchPhase.Began);
+		Touch(Screen(g), TouchPhase.Ended);
+		Host.SetTouches();
+	}
+
+	static void Pull(GameObject g, float px)
+	{
+		Vector2 p = Screen(g);
+		Touch(p, TouchPhase.Began);
+		Touch(p + new Vector2(0f, -px), TouchPhase.Moved, 5);
+		Touch(p + new Vector2(0f, -px), TouchPhase.Ended);
+		Host.SetTouches();
+	}
+
+	static void AssertColor(Color want, Color got, float tol)
+	{
+		Assert.True(Mathf.Abs(want.r - got.r) < tol && Mathf.Abs(want.g - got.g) < tol && Mathf.Abs(want.b - got.b) < tol, "want " + want + " got " + got);
+	}
+
+	[Fact]
+	public void Job15_MixerBlendsFoodIntoCupLiquid()
+	{
+		Kitchen();
+		var m = Go("mixer");
+		var jj = Add<JewsergiJojulja>(m);
+		jj.MixLimit = jj.JuiceMachineShakePart = jj.JuiceMachineTopShakePart = jj.colTransform = Go("shake", m).transform;
+		var btn = Go("button", m, 0.1f);
+		jj.ButtonTransform = btn.transform;
+		jj.ButtonCollider = Add<BoxCollider>(btn, 0.04f);
+		jj.LidAnimator = Add<Animation>(m);
+		jj.LidAnimator.AddClip(new AnimationClip { length = 0.5f }, "JewsergiOpen");
+		jj.LidAnimator.AddClip(new AnimationClip { length = 0.5f }, "JewsergiClose");
+		jj.jsCup = Add<JewsergiCup>(Go("cup", m));
+		jj.jsCup.juiceMesh = new Mesh();
+		jj.liquidStream = Add<LiquidStream>(Go("stream", m));
+		Add<MeshRenderer>(jj.liquidStream.gameObject);
+		jj.cW = Add<CupWater>(Go("juice", jj.jsCup.gameObject));
+		var juice = Add<MeshRenderer>(jj.cW.gameObject);
+		jj.ShakeParticle = Add<ParticleSystem>(m);
+		Host.RunFrames(2);
+		var a = Food(Blueprint(Color.red)).Object;
+		var b = Food(Blueprint(Color.blue)).Object;
+		Host.RunSeconds(1.1f);
+		Tap(btn);
+		Assert.Equal(JewsergiJojulja.State.ClosingLid, jj.state);
+		Host.RunSeconds(0.6f);
+		Assert.Equal(JewsergiJojulja.State.Mixing, jj.state);
+		Host.RunSeconds(2.1f);
+		Assert.Equal(JewsergiJojulja.State.Default, jj.state);
+		Assert.Empty(ej.tableFood);
+		Assert.True(a == null && b == null);
+		var mix = new Color(0.5f, 0f, 0.5f, 1f);
+		AssertColor(mix, jj.jsCup.Instance.GetColor(), 0.02f);
+		Assert.True(juice.enabled && jj.cW.transform.localScale.y > 0.9f);
+		AssertColor(mix, juice.material.color, 0.05f);
+	}
+
+	static GameObject Mould()
+	{
+		var t = Go("mould", null, 0f, -0.1f);
+		t.layer = LayerMask.NameToLayer("tool");
+		Add<BoxCollider>(t, 0.05f);
+		var batter = Go("batter", t);
+		batter.SetActive(false);
+		var bt = Add<BbangTul>(batter);
+		bt.upperJoints = new List<GameObject> { Go("joint", batter) };
+		bt.startCv = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		Add<Tul>(t);
+		return t;
+	}
+
+	[Fact]
+	public void Job16_LeverPoursJugIntoMouldAndPiecesStick()
+	{
+		Kitchen();
+		var m = Go("molding");
+		var mj = Add<MoldingJojulja>(m);
+		mj.mainTul = Go("mainTul", m).transform;
+		var tc = Add<TulController>(m);
+		tc.TulItemHolder = tc.tulUpGroup = tc.zubGiRotation = Go("jugTurn", m);
+		tc.Button = Go("lever", m, -0.1f);
+		tc.ButtonCollider = Add<BoxCollider>(tc.Button, 0.04f);
+		var jug = Go("jug", tc.zubGiRotation);
+		Add<SkinnedMeshRenderer>(jug).sharedMesh = new Mesh();
+		var zub = tc.zubGiMixture = Add<ZubGiMixture>(jug);
+		zub.topBone = Go("bone", jug).transform;
+		var mould = Mould();
+		Host.RunFrames(2);
+		zub.StartFilling(); // the batter poured into the jug: its caller is not in the first commit
+		Host.RunSeconds(1f);
+		Assert.False(zub.IsFilling());
+
+		Pull(tc.Button, 250f);
+		var batter = mould.transform.GetChild(0);
+		Assert.True(batter.gameObject.activeSelf);
+		Assert.Equal(1, mj.jsg.moldingCnt);
+		Host.RunSeconds(1.5f);
+		Assert.Equal(-0.001f, batter.GetChild(0).localPosition.x, 0.0001f);
+		Assert.Equal(-0.035f * 0.75f, zub.topBone.localPosition.x, 0.001f);
+		Mould();
+		Pull(tc.Button, 250f);
+		Host.RunSeconds(0.5f);
+		Assert.Equal(2, mj.jsg.moldingCnt);
+		Assert.Equal(-0.035f * 0.5f, zub.topBone.localPosition.x, 0.001f);
+
+		var piece = Food(Blueprint(Color.white), -0.07f);
+		piece.Object.gameObject.AddComponent<ColliderDetection>();
+		Host.RunFrames(2);
+		Assert.Same(mould.transform, piece.Object.transform.parent);
+		Assert.Null(piece.Object.GetComponent<Rigidbody>());
+		Assert.DoesNotContain(piece, ej.tableFood);
+	}
+
+	[Fact]
+	public void Job17_FridgeChillsMouldFlipsItAndAddsShaker()
+	{
+		Kitchen();
+		var f = Go("fridge");
+		var rc = Add<RefrigerController>(f);
+		rc.door = Go("door", f);
+		rc.door.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
+		rc.refrigerTongue = Go("tongue", f);
+		rc.pan = Go("pan", f);
+		rc.theroeometer = Go("thermometer", f);
+		var close = Go("closeA", f, 0f, 0.1f);
+		rc.CloseCollider = Add<BoxCollider>(close, 0.04f);
+		rc.CloseColliderB = Add<BoxCollider>(Go("closeB", f, 0.2f, 0.1f), 0.04f);
+		rc.leftHand = Prefab("leftHand");
+		rc.rightHand = Prefab("rightHand");
+		rc.nangjangPtc = Add<ParticleSystem>(f);
+		Host.RunFrames(2);
+		var bp = Blueprint(Color.white);
+		bp.isCandyTul = true;
+		var mould = new EumsikGakChae(bp, 1, true);
+		Call("CreateTul", mould, null, new Vector3(0.3f, 0f, 0f), Quaternion.identity, false, false, 13, Prefab("candyMould"));
+		var mt = mould.Object.transform;
+		Host.RunSeconds(0.6f);
+		Assert.Same(rc.refrigerTongue.transform, mt.parent);
+		Assert.Equal(Vector3.zero, mt.position);
+
+		Tap(close);
+		Host.RunSeconds(1.5f);
+		Assert.True(rc.isClosed);
+		Assert.Equal(0f, rc.door.transform.localEulerAngles.y, 0.5f);
+		Assert.Null(mt.GetComponent<MainTulShaker>());
+		Host.RunSeconds(2.3f);
+		Assert.False(rc.isClosed);
+		Assert.True(rc.isCookFinished);
+		var shaker = mt.GetComponent<MainTulShaker>();
+		Assert.True(mt.up.y < -0.95f);
+		Assert.True(shaker.leftHand.GetComponent<MeshRenderer>().enabled && shaker.rightHand.GetComponent<MeshRenderer>().enabled);
+		Host.RunSeconds(3f);
+		Assert.True(mt == null);
+		Assert.Empty(ej.tableFood);
+	}
+
+	[Fact]
+	public void Job18_PackagingWrapsChocolateInPickedSlot()
+	{
+		Kitchen();
+		var m = Go("packager");
+		var pj = Add<PackageJojulja>(m);
+		var slots = new Transform[4];
+		for (int i = 0; i < 4; i++)
+		{
+			slots[i] = Go("slot", m, 0.03f * i, -0.1f).transform;
+			Go("roller", slots[i].gameObject);
+			Go("base", slots[i].gameObject);
+		}
+		pj.SlotA = slots[0]; pj.SlotB = slots[1]; pj.SlotC = slots[2]; pj.SlotD = slots[3];
+		pj.topGeo = Go("top", m, 0f, 0.00454f);
+		pj.joyStick = Go("joystick", m, -0.1f);
+		pj.JoyStickCollider = Add<BoxCollider>(pj.joyStick, 0.04f);
+		pj.button = Go("buttonA", m, 0.1f).transform;
+		pj.ButtonCollider = Add<BoxCollider>(pj.button.gameObject, 0.03f);
+		pj.buttonB = Go("buttonB", m, 0.16f).transform;
+		pj.ButtonColliderB = Add<BoxCollider>(pj.buttonB.gameObject, 0.03f);
+		pj.railGeo = pj.smallRotator = pj.topRotator = Go("rail", m);
+		pj.tape = Go("tape", m);
+		Add<MeshRenderer>(pj.tape);
+		pj.packageGeo = Prefab("wrap");
+		Add<PackageMesh>(pj.packageGeo);
+		pj.targetTex = new Texture2D(4, 4);
+		Host.RunFrames(2);
+		Assert.True(Singleton<BottomSunbanJojulja>.Instance.packageItems.activeSelf);
+		var choc = new EumsikGakChae[2];
+		for (int i = 0; i < 2; i++)
+		{
+			var bp = Blueprint(Color.white);
+			bp.chocoIdx = i + 1;
+			bp.packageY = 0.002f;
+			choc[i] = Food(bp);
+		}
+		Host.RunFrames(1);
+		foreach (var c in choc) c.Object.drag.ReleaseTouch(false); // dropped on the machine: parked in slots A and B
+		Assert.Same(slots[1], choc[1].Object.transform.parent);
+
+		Tap(pj.button.gameObject);
+		Host.RunSeconds(1f);
+		Assert.Equal(-0.027f, pj.railGeo.transform.localPosition.x, 0.001f);
+		Pull(pj.joyStick, 120f);
+		Assert.True(pj.isClosed);
+		Host.RunSeconds(0.8f);
+		Assert.False(pj.isClosed);
+		Assert.Equal(0, choc[0].Object.transform.childCount);
+		var wrap = choc[1].Object.transform.GetChild(0);
+		Assert.NotNull(wrap.GetComponent<PackageMesh>());
+		Assert.Same(pj.targetTex, wrap.GetComponent<Renderer>().material.GetTexture("_MainTex"));
+		Assert.Equal(0.002f, wrap.localPosition.y, 0.0001f);
+	}
+}

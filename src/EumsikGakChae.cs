@@ -282,7 +282,7 @@ public class EumsikGakChae
 		EumsikJojulja ej = Singleton<EumsikJojulja>.Instance;
 		float done = Mathf.Max(Mathf.Max(Fryed / ej.FryedThreshold, Boiled / ej.BoiledThreshold),
 			Mathf.Max(Baked / ej.BakedThreshold, DeepFryed / ej.DeepFrydedThreshold));
-		float cook = done <= 1f ? done : 1f - 2f * (done - 1f);
+		float cook = done <= 1f ? done : 1f - 3f * (done - 1f);
 		float seasoning = Mathf.Clamp01((Salty + Peppery + Hot + Sour + Soy + Ketchup + Dressing) / OverSpice);
 		float mid = (e.Neutral + e.Like) * 0.5f;
 		return mid + (e.Love - mid + 0.05f) * cook + 0.1f * seasoning + 0.05f * Heat;

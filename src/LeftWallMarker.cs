@@ -1,5 +1,4 @@
 // The left wall's x for spawn clamping, the mirror of RightWallMarker.
-using UnityEngine;
 
 public class LeftWallMarker : Singleton<LeftWallMarker>
 {

@@ -219,6 +219,6 @@ public class LiquidFoodInstance
 		float b = boiled / ej.BoiledThreshold;
 		float done = Mathf.Max(Mathf.Max(fryed / ej.FryedThreshold, liquid ? Mathf.Min(1f, b) : b),
 			Mathf.Max(baked / ej.BakedThreshold, deepFryed / ej.DeepFrydedThreshold));
-		return done <= 1f ? done : 1f - 2f * (done - 1f);
+		return done <= 1f ? done : 1f - 3f * (done - 1f);
 	}
 }

@@ -1,6 +1,5 @@
 // Which scene is loaded (set on the scene's object); OnSceneLoaded is raised a frame after it starts, once every object of the scene has started.
 using System.Collections;
-using UnityEngine;
 
 public class SceneLoader : Singleton<SceneLoader>
 {

@@ -67,6 +67,8 @@ public class BubbleButton : MonoBehaviour{
 	}
 
 	public void OnRelease() {
+		if (GiguJojulja.Instance != null && GiguJojulja.Instance.isBackAllowed)
+			StartCoroutine(ClickBtn());
 	}
 
 	protected bool TouchFilter (MTouch touch) {

@@ -165,6 +165,7 @@ public class GasRangeJojulja : Singleton<GasRangeJojulja>
 	private void OnMixFinished(EumsikMulchae fgo = null, bool animate = true)
 	{
 		this.state = GasRangeJojulja.State.Default;
+		Singleton<GiguJojulja>.Instance.isBackAllowed = true;
 		this.buttonTargetY = this.buttonOriginY;
 		this.rotatingVal = 0f;
 		this.Bw.StopFilling();

@@ -22,7 +22,7 @@ public class SunbanJojulja : Singleton<SunbanJojulja>
 	[HideInInspector] public LiquidFoodGameObject selLiquid;
 
 	List<JubangPlate> plates;
-	MTouch scrollTouch;
+	MTouch scrollTouch, groupTouch;
 	Vector3 shelfOrg, orgScrollPos, orgHolder;
 
 	List<JubangPlate> Plates
@@ -132,6 +132,10 @@ public class SunbanJojulja : Singleton<SunbanJojulja>
 	{
 		if (IsClosed)
 			return;
+		// The long-pressed table group (selFgoGrp, cleared by the food's own release before this runs) goes onto a plate when its finger lets go over the tray.
+		if (groupTouch != null && groupTouch.State == MTouchState.Release && TouchFilter(groupTouch))
+			Singleton<EumsikJojulja>.Instance.RestoreTableFoodToTray();
+		groupTouch = touches.Find(t => t.UserData is EumsikMulchae && selFgoGrp.Contains((EumsikMulchae)t.UserData));
 		Camera cam = Singleton<SunbanCamera>.Instance.getCam();
 		if (scrollTouch == null)
 		{

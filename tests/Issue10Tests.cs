@@ -186,11 +186,14 @@ public class Issue10Tests
 	}
 
 	// Presses long enough to pick up what is there, drags through the points (each over the given frames) and lets go.
-	static void Drag(Vector3 from, int frames, params Vector3[] path)
+	static void Drag(Vector3 from, int frames, params Vector3[] path) { Drag(10, from, frames, path); }
+
+	// The same after holding still for the given frames: 90 make a long press.
+	static void Drag(int hold, Vector3 from, int frames, params Vector3[] path)
 	{
 		Vector2 p = cam.WorldToScreenPoint(from);
 		Touch(p, TouchPhase.Began);
-		Touch(p, TouchPhase.Stationary, 10);
+		Touch(p, TouchPhase.Stationary, hold);
 		foreach (Vector3 w in path)
 		{
 			Vector2 q = cam.WorldToScreenPoint(w);
@@ -203,9 +206,11 @@ public class Issue10Tests
 	}
 
 	[Fact]
-	public void Job23_SideTray_TableFoodGoesOntoAPlateAndALongPressDragsItBackOntoTheTable()
+	public void Job23_SideTray_ALongPressedTableGroupGoesOntoAPlateAndALongPressDragsItBackOntoTheTable()
 	{
-		Tool();
+		var hub = Tool();
+		Add<TrayButton>(hub.trayRootButton, t => { t.trayOn = t.trayOff = t.transform.GetChild(0).gameObject; t.col = t.gameObject.AddComponent<BoxCollider>(); });
+		Add<BackButton>(hub.backButton, t => t.sprite = t.transform.GetChild(0)).sprite.gameObject.AddComponent<SpriteRenderer>();
 		var tray = Singleton<SunbanJojulja>.Instance;
 		tray.TrayFoodPrefab = Prefab(new GameObject("trayFood"));
 		tray.TrayFoodPrefab.AddComponent<BoxCollider>();
@@ -215,8 +220,8 @@ public class Issue10Tests
 		EumsikMulchae a = Food(new Vector3(0f, 0f, 0.5f)), b = Food(new Vector3(0.5f, 0f, 0.5f));
 		var kept = new[] { b.Instance, a.Instance };
 		Host.RunFrames(1);
-		Foods.RestoreTableFoodToTray();
-		Host.RunFrames(1);
+		Drag(90, a.transform.position, 10, plate.transform.position);
+		Assert.False(tray.IsClosed);
 		Assert.True(a == null && b == null && Foods.tableFood.Count == 0);
 		var copies = plate.GetTrayFoods().ToArray();
 		Assert.Equal(kept, Array.ConvertAll(copies, f => f.Instance));
@@ -225,6 +230,9 @@ public class Issue10Tests
 		Assert.True(copies[0] == null && copies[1] == null && plate.GetTrayFoods().Count == 0);
 		Assert.Equal(2, Foods.tableFood.Count);
 		foreach (var f in kept) Assert.True((f.Object.transform.position - new Vector3(1f, 0f, 0.5f)).magnitude < 0.05f);
+		Drag(90, new Vector3(1f, 0f, 0.5f), 10, new Vector3(0f, 0f, -0.5f));
+		Assert.Equal(2, Foods.tableFood.Count);
+		Assert.Empty(plate.GetTrayFoods());
 	}
 
 	[Fact]

@@ -115,6 +115,14 @@ public class Issue7Tests
 		home.anim = gui.homeButton.AddComponent<Animation>();
 		home.anim.AddClip(new AnimationClip { length = 0.2f }, "buttonAnimNormal");
 		home.anim.AddClip(new AnimationClip { length = 0.2f }, "buttonAnimIdle");
+		// The bubble that leaves a tool: its two sprites and its button animation.
+		var bubble = Button("bubble", t).AddComponent<BubbleButton>();
+		bubble.transform.position = new Vector3(0.1f, -0.1f, 0f);
+		bubble.transform.GetChild(0).gameObject.AddComponent<SpriteRenderer>();
+		Go("bubbleSprite", bubble.transform.GetChild(0)).AddComponent<SpriteRenderer>();
+		bubble.anim = bubble.gameObject.AddComponent<Animation>();
+		bubble.anim.AddClip(new AnimationClip { length = 0.2f }, "buttonAnimNormal");
+		bubble.anim.AddClip(new AnimationClip { length = 0.2f }, "buttonAnimIdle");
 		gui.shopButton = Button("shop", t, shown);
 		gui.heartButton = Button("heart", t, shown);
 		gui.recipeButton = Button("recipe", t, shown);
@@ -127,7 +135,9 @@ public class Issue7Tests
 		var root = Go(name);
 		if (mould)
 			root.AddComponent<MoldingJojulja>().mainTul = Go("mainTul", root.transform).transform;
-		root.AddComponent<GiguJojulja>().targetCam = Pose("targetCam", root.transform, def, def + Vector3.up, 40f).transform;
+		var tool = root.AddComponent<GiguJojulja>();
+		tool.targetCam = Pose("targetCam", root.transform, def, def + Vector3.up, 40f).transform;
+		tool.isBackAllowed = true;
 	}
 
 	static bool[] Active(params GameObject[] gos) { var a = new bool[gos.Length]; for (int i = 0; i < a.Length; i++) a[i] = gos[i].activeSelf; return a; }
@@ -171,8 +181,18 @@ public class Issue7Tests
 		Assert.Equal(knifePos + Vector3.up, cam.OrgPos);
 		Assert.Equal(new[] { true, true, true, false, false }, Active(tool));
 
-		loader.Load("JuBang");
+		// A tap on the bubble leaves the tool, unless the tool is at work.
+		var bubble = Object.FindObjectOfType<BubbleButton>();
+		Vector2 at = GUICamera.Instance.getCam().WorldToScreenPoint(bubble.transform.position);
+		GiguJojulja.Instance.isBackAllowed = false;
+		Tap(at);
 		Host.RunSeconds(1.5f);
+		Assert.Equal("Knife", loader.currentScene);
+		GiguJojulja.Instance.isBackAllowed = true;
+		Tap(at);
+		Assert.True(bubble.anim.IsPlaying("buttonAnimNormal"));
+		Host.RunSeconds(1.5f);
+		Assert.Equal("JuBang", loader.currentScene);
 		Assert.Null(GiguJojulja.Instance);
 		Assert.Equal(KitchenAd, cam.OrgPos);
 		Assert.Equal(new[] { false, false, false, false, true }, Active(tool));
@@ -186,6 +206,21 @@ public class Issue7Tests
 		Assert.Equal(4, ads.FindAll(r => r == "LoadAd").Count);
 		Assert.Single(ads.FindAll(r => r == "ShowAd"));
 		Assert.Equal(3, loaded);
+
+		Host.PressKey(KeyCode.Escape);
+		Host.RunSeconds(1.5f);
+		Assert.Equal("JuBang", loader.currentScene);
+		Assert.Null(GiguJojulja.Instance);
+		Assert.Equal(KitchenAd, cam.OrgPos);
+	}
+
+	static void Tap(Vector2 p)
+	{
+		Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
+		Host.RunFrames(1);
+		Host.SetTouches(Host.Touch(0, p, TouchPhase.Ended));
+		Host.RunFrames(1);
+		Host.SetTouches();
 	}
 
 	[Fact]

@@ -119,7 +119,7 @@ public class Issue8Tests : IDisposable
 
 	static void Tap(Vector2 pos) { Touch(pos, TouchPhase.Began); Touch(pos, TouchPhase.Ended); Host.SetTouches(); }
 
-	// The tools' teardown is no part of these jobs: it runs here, its log dropped.
+	// The teardown of the tools that Job11 and Job13 do not leave runs here, its log dropped.
 	public void Dispose() { Host.Reset(); Console.SetError(stderr); }
 
 	static FryingPanController Pan()
@@ -131,6 +131,8 @@ public class Issue8Tests : IDisposable
 		pan.CollisionRotationPivot = new GameObject("pivot").transform;
 		pan.ComponentToAttach = pan.gameObject.AddComponent<GiguBupoom>();
 		pan.CookingEffect = GiguHyogwa.FRYING;
+		pan.fryingLoop = new SoriJeryo(pan.gameObject.AddComponent<AudioSource>());
+		Object.FindObjectOfType<ParticleHub>().huraiOilbubble = Add<ParticleEffect>("oilBubble");
 		var oil = Add<Oil>("oil");
 		oil.gameObject.AddComponent<MeshFilter>().sharedMesh = Box(0.1f);
 		oil.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat();
@@ -158,6 +160,9 @@ public class Issue8Tests : IDisposable
 		Host.SetTouches();
 		Host.RunFrames(30);
 		Assert.True(pan.CollisionRotationPivot.position.magnitude < 1e-3f);
+		gigu.DestroyTool();
+		Host.RunFrames(1);
+		Assert.True(pan == null);
 		NoErrors();
 	}
 
@@ -201,6 +206,9 @@ public class Issue8Tests : IDisposable
 		Assert.InRange(liquid.Boiled, 0.45f, 0.52f);
 		Assert.Equal(liquid.LiquidColor, ej.tableLiquidFood[1].LiquidColor);
 		Near(pot.tgcolor, Object.FindObjectOfType<BoilWater>().GetComponent<Renderer>().material.color);
+		gigu.DestroyTool();
+		Host.RunFrames(1);
+		Assert.True(pot == null);
 		NoErrors();
 	}
 

@@ -13,7 +13,6 @@ namespace UnityEngine
 		public Vector3 normal { get => n; set => n = value; }
 		public float distance { get => d; set => d = value; }
 		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(n, p) + d;
-		public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0f;
 		public bool Raycast(Ray ray, out float enter)
 		{
 			float v = Vector3.Dot(ray.direction, n);

@@ -6,7 +6,6 @@ namespace UnityEngine
 		static int s = System.Environment.TickCount;
 		static System.Random rng = new System.Random(s);
 		public static int seed { get => s; set { s = value; rng = new System.Random(value); } }
-		public static void InitState(int seed) { Random.seed = seed; }
 		public static float value => (float)(rng.Next(16777217) / 16777216.0);
 		public static float Range(float min, float max) => min + (max - min) * value;
 		public static int Range(int min, int max) => max > min ? min + rng.Next(max - min) : min;

@@ -64,7 +64,6 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) => p[Shader.PropertyToID(name)] = value;
 		public float GetFloat(string name) => p.TryGetValue(Shader.PropertyToID(name), out object v) ? (float)v : 0f;
 		public void SetTextureOffset(string name, Vector2 value) => p[Shader.PropertyToID(name + "_ST")] = value;
-		public Vector2 GetTextureOffset(string name) => p.TryGetValue(Shader.PropertyToID(name + "_ST"), out object v) ? (Vector2)v : Vector2.zero;
 	}
 
 	public class Renderer : Component
@@ -84,10 +83,6 @@ namespace UnityEngine
 		public void SetPropertyBlock(MaterialPropertyBlock properties)
 		{
 			block = properties == null ? null : new MaterialPropertyBlock { p = new Dictionary<int, object>(properties.p) };
-		}
-		public void GetPropertyBlock(MaterialPropertyBlock dest)
-		{
-			dest.p = block == null ? new Dictionary<int, object>() : new Dictionary<int, object>(block.p);
 		}
 	}
 

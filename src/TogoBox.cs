@@ -4,10 +4,9 @@ using UnityEngine;
 public class TogoBox : MonoBehaviour
 {
 	public Transform lid;
-	public Vector3 openAngles = new Vector3(-110f, 0f, 0f);
 
 	public void SetOpen()
 	{
-		lid.localRotation = Quaternion.Euler(openAngles);
+		lid.localRotation = Quaternion.Euler(-110f, 0f, 0f);
 	}
 }

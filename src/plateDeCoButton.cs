@@ -5,10 +5,9 @@ public class plateDeCoButton : MonoBehaviour
 {
 	public Animation anim;
 	public SpriteRenderer sprite;
-	public Color normalColor = Color.white;
 
 	public void SetHintColorOff()
 	{
-		sprite.color = normalColor;
+		sprite.color = Color.white;
 	}
 }

@@ -114,10 +114,7 @@ public class CalJojulja : MonoBehaviour {
 						firstScreenTouch, secondScreenTouch);
 
 					if (hitFoods == null)
-						return;
-
-					if (hitFoods.Count == 0)
-						return;
+						hitFoods = new List<EumsikMulchae>();
 
 					foreach(EumsikMulchae fgo in hitFoods){
 						SliceFoodGameObject(fgo, cutRay.origin, cutRay.origin + cutRay.direction);

@@ -48,6 +48,21 @@ public class GetNewItemUI : MonoBehaviour
 					item.GetComponent<BottomTrayItem>().UnlockItem();
 					UnityEngine.Object.Destroy(item.GetComponent<BottomTrayItem>().playBtn);
 				}
+				else if (item.GetComponent<BottomTrayParticleItem>() != null)
+				{
+					item.GetComponent<BottomTrayParticleItem>().UnlockItem();
+					UnityEngine.Object.Destroy(item.GetComponent<BottomTrayParticleItem>().playBtn);
+				}
+				else if (item.GetComponent<BottomTrayBoxItem>() != null)
+				{
+					item.GetComponent<BottomTrayBoxItem>().UnlockItem();
+					UnityEngine.Object.Destroy(item.GetComponent<BottomTrayBoxItem>().playBtn);
+				}
+				else if (item.GetComponent<BottomTrayRibbonItem>() != null)
+				{
+					item.GetComponent<BottomTrayRibbonItem>().UnlockItem();
+					UnityEngine.Object.Destroy(item.GetComponent<BottomTrayRibbonItem>().playBtn);
+				}
 				else if (item.GetComponent<NangjangEumsikSpawner>() != null)
 				{
 					item.GetComponent<NangjangEumsikSpawner>().UnlockItem();

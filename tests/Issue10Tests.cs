@@ -433,7 +433,8 @@ public class Issue10Tests
 	{
 		var hub = Tool();
 		var tray = Tray<BottomTopingSunbanJojulja>(1f, -1.6f);
-		BottomTrayPippingItem a = Pipping(tray, 0.5f, 1), b = Pipping(tray, 1.5f, 2);
+		var a = Pipping(tray, 0.5f, 1);
+		var b = Item<BottomTrayParticleItem>(tray.ItemA, 1.5f, p => { Rend(Go("body", p.transform.position, p.transform)); p.particleSystem = p.gameObject.AddComponent<ParticleSystem>(); p.isExItem = true; p.ExItemNum = 2; });
 		var reward = Add<RewardUI>(Go("reward", new Vector3(2.5f, 0f, 1.5f), null, 0.4f), r =>
 		{
 			r.anim = Anim(r.gameObject, "rewardVid", "rewardVidIdle");
@@ -454,7 +455,7 @@ public class Issue10Tests
 		Tap(cam, b);
 		Assert.True(hub.getNewItem.activeSelf);
 		Tap(gui, hub.getNewItem.GetComponent<GetNewItemUI>().yes);
-		Assert.True(Data.ExTopingPipperPossible(2) && b.playBtn == null && !hub.getNewItem.activeSelf);
+		Assert.True(Data.ExTopingPowderPossible(2) && b.playBtn == null && !hub.getNewItem.activeSelf);
 		Assert.Equal(5, PlayerPrefs.GetInt("HeartNum"));
 		Assert.Equal(0, Data.GetUnlockItem());
 	}

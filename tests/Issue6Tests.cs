@@ -212,6 +212,7 @@ public class Issue6Tests : IDisposable
 		g.foodScale = 1f;
 		t.SetActive(true);
 		new GameObject("loader").AddComponent<GiguLoader>().enabled = false;
+		Object.FindObjectOfType<SunbanJojulja>().TrayCollider = Box(V(5, 5, 5), V(0.1, 0.1, 0.1));
 		var knife = new GameObject("knife").AddComponent<CalJojulja>();
 		knife.limitParticle = knife.gameObject.AddComponent<ParticleSystem>();
 		Host.RunFrames(1);
@@ -252,6 +253,10 @@ public class Issue6Tests : IDisposable
 			Assert.Equal(0.1f, p.DisplayMesh.bounds.size.y, 3);
 			Assert.Equal(0.2f, p.DisplayMesh.bounds.size.x, 3);
 		}
+		EumsikMulchae carried = Spawn(V(0, 0.2, 0), Quaternion.identity);
+		Swipe(0.7f);
+		Drag(carried.transform.position, V(0.5, 0.2, 0));	// food carried after a miss is not cut
+		Assert.Equal(3, ej.tableFood.Count);
 	}
 
 	// The fridge 0.8 in front of the camera, its shelf slots A and B and a locked extra slot C, and the bottom bar over B.

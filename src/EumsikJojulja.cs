@@ -469,6 +469,14 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 	
 	internal void CreateTul(EumsikGakChae instance, MTouch touch, Vector3 position, Quaternion quaternion, bool quickInit, bool fromKnownPosition = false, int layer = 0, GameObject tulObj = null)
 	{
+		// Over the mixer or the mould tool the mould is a shaker that pours its pieces (TulFoodGameObject.Fill).
+		if (Singleton<MixerController>.Instance != null || Singleton<TulController>.Instance != null)
+		{
+			TulFoodGameObject tulFood = GameObject.Instantiate(TulPrefab, position, quaternion).GetComponent<TulFoodGameObject>();
+			tulFood.Init(instance, quickInit, System.IntPtr.Zero, fromKnownPosition, layer);
+			tulFood.GetComponent<TulFoodDrag>().TakeTouch(touch, true);
+			return;
+		}
 		tableFood.Add(instance);
 		activeFood.Add(instance);
         instance.isTulFood = true;

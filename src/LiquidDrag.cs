@@ -1,7 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Drags a liquid in a tool: it follows the finger inside the tool until the touch is released.
+// Drags a liquid in a tool: it follows the finger inside the tool until the touch is released; in the mould tool the
+// released batter fills the jug.
 public class LiquidDrag : MonoBehaviour
 {
 	private MTouch touch;
@@ -88,6 +89,13 @@ public class LiquidDrag : MonoBehaviour
 			return;
 		}
 		base.gameObject.layer = (Singleton<GiguJojulja>.Instance == null) ? 11 : 13;
+		ZubGiMixture jug = Singleton<ZubGiMixture>.Instance;
+		if (jug != null)
+		{
+			jug.instance = foodGo.Instance;
+			jug.UpdateColor(foodGo.Instance.GetColor());
+			jug.StartFilling();
+		}
 	}
 
 	private void Update()

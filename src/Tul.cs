@@ -1,11 +1,6 @@
-// A mould on the molding tool: the one that is shown becomes the tool's current mould.
+// A mould cavity on the molding tool, a child of TulController.TulItemHolder; its child 0 is the batter (BbangTul).
 using UnityEngine;
 
 public class Tul : MonoBehaviour
 {
-	void OnEnable()
-	{
-		if (Singleton<TulController>.Instance != null)
-			Singleton<TulController>.Instance.SetCurrentTul(this);
-	}
 }

@@ -241,6 +241,12 @@ public class TulController : Singleton<TulController>
 
     private void CalculateInst()
     {
+        BbangTul bbangTul = this.currentTul.transform.GetChild(0).GetComponent<BbangTul>();
+        bbangTul.lqdInst = this.zubGiMixture.instance;
+        bbangTul.gameObject.SetActive(true);
+        bbangTul.CopyMat();
+        Singleton<EumsikJojulja>.Instance.tulFilled[this.curIdx] = true;
+        Singleton<EumsikJojulja>.Instance.tulMat[this.curIdx] = bbangTul.GetComponentInChildren<Renderer>().material;
     }
 
     private IEnumerator ZubEmpty()
@@ -262,17 +268,29 @@ public class TulController : Singleton<TulController>
 
     public IEnumerator ZubStart()
     {
-        if (this.currentTul != null && !this.currentTul.transform.GetChild(0).gameObject.activeSelf)
+        if (this.state == TulController.State.Default && this.curIdx < this.maxIdx - 1)
         {
+            this.SetCurrentTul(this.TulItemHolder.transform.GetChild(this.curIdx).GetComponent<Tul>());
+            this.state = TulController.State.Mixing;
             Singleton<MoldingJojulja>.Instance.jsg.moldingCnt++;
             this.zubGiMixture.StartEmptyFilling();
-            this.currentTul.transform.GetChild(0).gameObject.SetActive(true);
         }
         yield return null;
     }
 
     private IEnumerator ZubEnd()
     {
+        this.curIdx++;
+        this.targetHolderPos = this.originHolderPos + new Vector3(this.moveDist * this.curIdx, 0f, 0f);
+        float i = 0f;
+        while (i < 1f)
+        {
+            i += Time.deltaTime * 2f;
+            this.HolderPos = Vector3.Lerp(this.HolderPos, this.targetHolderPos, i);
+            this.TulItemHolder.transform.localPosition = this.HolderPos;
+            yield return 0;
+        }
+        Singleton<GiguJojulja>.Instance.isBackAllowed = true;
         yield return null;
     }
 

@@ -4,6 +4,7 @@
  * lets Update lower the level down to a floor set by the molding count. Every frame the shared
  * mesh's vertices are rebuilt from the saved originals with sine and cosine waves, and flat
  * normals are recomputed. OnDestroy puts the original vertices back.
+ * Update also eases the colour toward the one UpdateColor gives.
  */
 using UnityEngine;
 
@@ -210,6 +211,9 @@ public class ZubGiMixture : Singleton<ZubGiMixture>
 		}
 
 		mesh.normals = normals;
+
+		currentColor = Color.Lerp (currentColor, colorTarget, 3 * Time.deltaTime);
+		glassLiquidMat.SetColor (waterColor, currentColor);
 		magTemp *= 0.95f;
 	}
 

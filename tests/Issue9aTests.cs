@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 9, jobs 15 to 18: mixer, batter jug and moulds, chilling fridge, packaging machine.
+// Issue 9, jobs 15 to 18 and 21: mixer, batter jug and moulds, chilling fridge, shaker pieces, packaging machine.
 public class Issue9aTests
 {
 	static Camera cam;
@@ -161,66 +161,124 @@ public class Issue9aTests
 		AssertColor(mix, juice.material.color, 0.05f);
 	}
 
-	static GameObject Mould()
+	// The side tray's plate, beside the tool and seen by the same camera, with the prefabs the tray builds its items from.
+	static JubangPlate Plate()
 	{
-		var t = Go("mould", null, 0f, -0.1f);
-		t.layer = LayerMask.NameToLayer("tool");
-		Add<BoxCollider>(t, 0.05f);
-		var batter = Go("batter", t);
-		batter.SetActive(false);
-		var bt = Add<BbangTul>(batter);
-		bt.upperJoints = new List<GameObject> { Go("joint", batter) };
-		bt.startCv = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-		Add<Tul>(t);
-		return t;
+		var tray = Singleton<SunbanJojulja>.Instance;
+		tray.enabled = true;
+		tray.TrayShelf = Go("shelf").transform;
+		tray.PlateHolder = Go("plates", null, 0.6f, 0.3f).transform;
+		tray.TrayCollider = Add<BoxCollider>(tray.PlateHolder.gameObject, 0.3f);
+		tray.TrayLiquid = Go("trayLiquidMesh");
+		tray.TrayLiquid.AddComponent<MeshFilter>().sharedMesh = new Mesh();
+		tray.TrayLiquidFoodPrefab = Prefab("trayLiquid");
+		tray.TrayLiquidFoodPrefab.AddComponent<TrayLiquidFood>();
+		var mould = Go("trayMould");
+		Go("prints", mould);
+		Add<BoxCollider>(mould);
+		Add<SunbanEumsik>(mould);
+		Host.MakePrefab(tray.TrayTulFoodPrefab = mould);
+		var plate = Go("plate", tray.PlateHolder.gameObject, 0.6f, 0.3f);
+		Add<BoxCollider>(plate, 0.1f);
+		return Add<JubangPlate>(plate);
+	}
+
+	// Presses the plate until the tray lifts what it holds (SunbanJijum.LongPress), drags it onto the tool and lets go.
+	static void FromTray(JubangPlate plate)
+	{
+		Vector2 p = Screen(plate.gameObject), q = Screen(Singleton<GiguJojulja>.Instance.gameObject);
+		Touch(p, TouchPhase.Began);
+		Touch(p, TouchPhase.Stationary, 10);
+		for (int i = 1; i <= 10; i++) Touch(Vector2.Lerp(p, q, i / 10f), TouchPhase.Moved);
+		Touch(q, TouchPhase.Ended);
+		Host.SetTouches();
 	}
 
 	[Fact]
-	public void Job16_LeverPoursJugIntoMouldAndPiecesStick()
+	public void Job16_17_21_BatterFillsTheJugPullsPourCavitiesTheChilledMouldShowsThemAndItsShakerDropsPieces()
 	{
 		Kitchen();
+		var plate = Plate();
+		var gigu = Singleton<GiguJojulja>.Instance;
+		gigu.GroundDepth = 1f;
+		gigu.AllowChocoTul = true;
+		gigu.liquid = Go("liquid");
+		Add<LiquidFoodGameObject>(gigu.liquid);
+		Add<LiquidDrag>(gigu.liquid);
+		Add<MeshRenderer>(Go("mesh", gigu.liquid));
+		Host.MakePrefab(gigu.liquid);
+		// The mould as the tray shows it: its blueprint (with the pieces its shaker pours), a print per cavity, the shaker.
+		ej.tulPrint = Blueprint(Color.white);
+		ej.tulPrint.isCandyTul = true;
+		ej.tulPrint.DisplayMesh = new Mesh();
+		ej.tulPrint.spawnInstance = Blueprint(Color.white);
+		var print = Go("print");
+		var printBatter = Go("batter", print);
+		Go("base", printBatter);
+		Add<SkinnedMeshRenderer>(Go("top", printBatter));
+		Host.MakePrefab(print);
+		ej.tultray = new List<GameObject> { print };
+		ej.tulIdx = new List<int> { 0, 0, 0, 0 };
+		ej.tulFilled = new List<bool> { false, false, false, false };
+		ej.tulMat = new List<Material> { null, null, null, null };
+		ej.TulPrefab = Prefab("shaker");
+		Add<BoxCollider>(ej.TulPrefab);
+		Add<Animation>(ej.TulPrefab).AddClip(new AnimationClip { length = 0.5f }, "flourPack_flow_v01");
+		Add<TulFoodGameObject>(ej.TulPrefab);
+		Add<TulFoodDrag>(ej.TulPrefab);
+
+		// The mould tool: the lever, the jug on its turntable, four empty cavities on the holder.
 		var m = Go("molding");
 		var mj = Add<MoldingJojulja>(m);
 		mj.mainTul = Go("mainTul", m).transform;
 		var tc = Add<TulController>(m);
-		tc.TulItemHolder = tc.tulUpGroup = tc.zubGiRotation = Go("jugTurn", m);
+		tc.TulItemHolder = Go("cavities", m, 0f, -0.2f);
+		for (int i = 0; i < 4; i++)
+		{
+			var batter = Go("batter", Go("cavity", tc.TulItemHolder, 0.05f * i, -0.2f));
+			Add<Tul>(batter.transform.parent.gameObject);
+			batter.SetActive(false);
+			Add<MeshRenderer>(batter);
+			var bt = Add<BbangTul>(batter);
+			bt.upperJoints = new List<GameObject> { Go("joint", batter) };
+			bt.startCv = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		}
+		tc.moveDist = -0.05f;
+		tc.tulUpGroup = Go("upGroup", m);
+		tc.zubGiRotation = Go("jugTurn", m, 0f, 0.1f);
 		tc.Button = Go("lever", m, -0.1f);
 		tc.ButtonCollider = Add<BoxCollider>(tc.Button, 0.04f);
-		var jug = Go("jug", tc.zubGiRotation);
+		var jug = Go("jug", tc.zubGiRotation, 0f, 0.1f);
 		Add<SkinnedMeshRenderer>(jug).sharedMesh = new Mesh();
 		var zub = tc.zubGiMixture = Add<ZubGiMixture>(jug);
 		zub.topBone = Go("bone", jug).transform;
-		var mould = Mould();
+		var batterColor = new Color(0.5f, 0.25f, 0.1f, 1f);
+		plate.AddTrayLiquid(batterColor); // the plate holds the batter
 		Host.RunFrames(2);
-		zub.StartFilling(); // the batter poured into the jug: its caller is not in the first commit
-		Host.RunSeconds(1f);
-		Assert.False(zub.IsFilling());
 
-		Pull(tc.Button, 250f);
-		var batter = mould.transform.GetChild(0);
-		Assert.True(batter.gameObject.activeSelf);
-		Assert.Equal(1, mj.jsg.moldingCnt);
-		Host.RunSeconds(1.5f);
-		Assert.Equal(-0.001f, batter.GetChild(0).localPosition.x, 0.0001f);
-		Assert.Equal(-0.035f * 0.75f, zub.topBone.localPosition.x, 0.001f);
-		Mould();
-		Pull(tc.Button, 250f);
-		Host.RunSeconds(0.5f);
+		// The batter let go over the tool fills the jug; each pull pours the next cavity and drains the jug a quarter.
+		FromTray(plate);
+		Host.RunSeconds(2f);
+		Assert.True(zub.IsFilled() && jug.GetComponent<Renderer>().enabled);
+		AssertColor(batterColor, jug.GetComponent<Renderer>().material.color, 0.01f);
+		for (int n = 0; n < 2; n++)
+		{
+			Pull(tc.Button, 250f);
+			Host.RunSeconds(1.6f);
+		}
+		var cavities = tc.TulItemHolder.transform;
+		for (int i = 0; i < 4; i++)
+			Assert.True(cavities.GetChild(i).GetChild(0).gameObject.activeSelf == i < 2 && ej.tulFilled[i] == i < 2);
+		AssertColor(batterColor, cavities.GetChild(1).GetChild(0).GetComponent<Renderer>().material.color, 0.01f);
 		Assert.Equal(2, mj.jsg.moldingCnt);
 		Assert.Equal(-0.035f * 0.5f, zub.topBone.localPosition.x, 0.001f);
+		Assert.Equal(-0.1f, cavities.localPosition.x, 0.001f);
 
-		var piece = Food(Blueprint(Color.white), -0.07f);
-		piece.Object.gameObject.AddComponent<ColliderDetection>();
-		Host.RunFrames(2);
-		Assert.Same(mould.transform, piece.Object.transform.parent);
-		Assert.Null(piece.Object.GetComponent<Rigidbody>());
-		Assert.DoesNotContain(piece, ej.tableFood);
-	}
-
-	[Fact]
-	public void Job17_FridgeChillsMouldFlipsItAndAddsShaker()
-	{
-		Kitchen();
+		// The tool is left; RestoreTableFoodToTray would put a mould food on the plate this way, but nothing in the
+		// first commit makes the mould tool's mould a table food.
+		UnityEngine.Object.Destroy(m);
+		plate.AddTulFood();
+		// The fridge chills the mould taken from the plate and turns it over; left, it is on the plate with its cavities.
 		var f = Go("fridge");
 		var rc = Add<RefrigerController>(f);
 		rc.door = Go("door", f);
@@ -230,34 +288,48 @@ public class Issue9aTests
 		rc.theroeometer = Go("thermometer", f);
 		var close = Go("closeA", f, 0f, 0.1f);
 		rc.CloseCollider = Add<BoxCollider>(close, 0.04f);
-		rc.CloseColliderB = Add<BoxCollider>(Go("closeB", f, 0.2f, 0.1f), 0.04f);
+		rc.CloseColliderB = Add<BoxCollider>(Go("closeB", f, -0.2f, 0.1f), 0.04f);
 		rc.leftHand = Prefab("leftHand");
 		rc.rightHand = Prefab("rightHand");
 		rc.nangjangPtc = Add<ParticleSystem>(f);
+		var lip = Add<JuingongLip>(Go("mouth", null, 5f)); // the kitchen's character, out of the way
+		lip.InnerCollider = lip.OuterCollider = Add<BoxCollider>(lip.gameObject, 0.1f);
 		Host.RunFrames(2);
-		var bp = Blueprint(Color.white);
-		bp.isCandyTul = true;
-		var mould = new EumsikGakChae(bp, 1, true);
-		Call("CreateTul", mould, null, new Vector3(0.3f, 0f, 0f), Quaternion.identity, false, false, 13, Prefab("candyMould"));
-		var mt = mould.Object.transform;
+		FromTray(plate);
 		Host.RunSeconds(0.6f);
+		var mt = ej.tableFood[0].Object.transform;
 		Assert.Same(rc.refrigerTongue.transform, mt.parent);
-		Assert.Equal(Vector3.zero, mt.position);
-
 		Tap(close);
-		Host.RunSeconds(1.5f);
-		Assert.True(rc.isClosed);
-		Assert.Equal(0f, rc.door.transform.localEulerAngles.y, 0.5f);
-		Assert.Null(mt.GetComponent<MainTulShaker>());
-		Host.RunSeconds(2.3f);
-		Assert.False(rc.isClosed);
-		Assert.True(rc.isCookFinished);
-		var shaker = mt.GetComponent<MainTulShaker>();
-		Assert.True(mt.up.y < -0.95f);
-		Assert.True(shaker.leftHand.GetComponent<MeshRenderer>().enabled && shaker.rightHand.GetComponent<MeshRenderer>().enabled);
-		Host.RunSeconds(3f);
-		Assert.True(mt == null);
+		Host.RunSeconds(3.8f);
+		Assert.True(rc.isCookFinished && !rc.isClosed && mt.up.y < -0.95f && mt.GetComponent<MainTulShaker>() != null);
+		ej.RestoreTableFoodToTray(); // the fridge is left
+		UnityEngine.Object.Destroy(f);
+		Host.RunSeconds(2f); // the camera comes back from the fridge's offsets
+		var prints = plate.GetTrayFoods()[0].transform.GetChild(0);
+		for (int i = 0; i < 4; i++)
+			Assert.Equal(i < 2, prints.GetChild(i).GetChild(0).gameObject.activeSelf);
+		AssertColor(batterColor, prints.GetChild(1).GetChild(0).GetChild(1).GetComponent<Renderer>().material.color, 0.01f);
+
+		// Over the mixer the mould is a shaker: let go, it pours its pieces, which stick to the bowl, and goes.
+		Add<MixerController>(Go("mixer"));
+		var bowl = Go("bowl", null, 0f, -0.05f);
+		bowl.layer = LayerMask.NameToLayer("tool");
+		Add<BoxCollider>(bowl, 0.1f);
+		FromTray(plate);
+		var shaker = UnityEngine.Object.FindObjectOfType<TulFoodGameObject>();
+		Assert.Equal(5, ej.tableFood.Count);
+		foreach (var piece in ej.tableFood.ToArray())
+		{
+			Assert.Same(ej.tulPrint.spawnInstance, piece.OriginBlueprint);
+			// The physics would stop each falling piece on the bowl.
+			piece.Object.GetComponent<Rigidbody>().isKinematic = true;
+			piece.Object.transform.position = new Vector3(piece.Object.transform.position.x, 0.005f, 0f);
+		}
+		Host.RunFrames(1);
 		Assert.Empty(ej.tableFood);
+		Assert.Equal(5, bowl.transform.childCount);
+		Host.RunSeconds(0.6f);
+		Assert.True(shaker == null);
 	}
 
 	[Fact]

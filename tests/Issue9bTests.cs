@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19-21, 34, 35: ingredient packs, cans, shaker pieces, effects, glazer.
+// Jobs 19, 20, 34, 35: ingredient packs, cans, effects, glazer.
 public class Issue9bTests
 {
 	static StringWriter err;
@@ -213,46 +213,6 @@ public class Issue9bTests
 		Assert.True(mixer.alertOn);
 		Assert.Contains(poured[1], food.tableFood);
 		Assert.Contains(poured[2], food.tableFood);
-		NoErrors();
-	}
-
-	[Fact]
-	public void Job21_ShakerReleasedOverTheToolDropsPiecesThatStickToIt()
-	{
-		var food = Kitchen();
-		Go("mixer", Vector3.zero).AddComponent<MixerController>().mxBowl = Bowl(Vector3.zero);
-		var plate = Go("plate", new Vector3(0, -0.05f, 0));
-		plate.layer = LayerMask.NameToLayer("tool");
-		plate.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.1f, 0.3f);
-		var shaker = Prefab(Go("shaker", Vector3.zero));
-		shaker.AddComponent<BoxCollider>();
-		Clips(shaker, "flourPack_flow_v01");
-		shaker.AddComponent<TulFoodGameObject>();
-		shaker.AddComponent<TulFoodDrag>();
-		var bp = Blueprint("sprinkleShaker", Blueprint("sprinkle"));
-		Host.RunFrames(1);
-
-		var touch = Press(new Vector2(900, 500));
-		var inst = (EumsikGakChae)Call(food, "CreateFoodInstance", bp);
-		var tul = UnityEngine.Object.Instantiate(shaker, new Vector3(0.3f, 0.05f, 0.2f), Quaternion.identity).GetComponent<TulFoodGameObject>();
-		Call(tul, "Init", inst, false, IntPtr.Zero, false, 10);
-		tul.GetComponent<TulFoodDrag>().TakeTouch(touch);
-		Drag(new Vector2(900, 500), Centre);
-		Vector3 p = tul.transform.position;
-		Assert.InRange(new Vector2(p.x, p.z).magnitude, 0f, 0.101f);
-		Release(Centre);
-		Assert.Equal(5, food.tableFood.Count);
-		foreach (EumsikGakChae piece in food.tableFood.ToArray())
-		{
-			// The physics would stop each falling piece on the tool's top.
-			piece.Object.GetComponent<Rigidbody>().isKinematic = true;
-			piece.Object.transform.position = new Vector3(piece.Object.transform.position.x, 0.005f, piece.Object.transform.position.z);
-		}
-		Host.RunFrames(1);
-		Assert.Empty(food.tableFood);
-		Assert.Equal(5, plate.transform.childCount);
-		Host.RunSeconds(0.5f);
-		Assert.True(tul == null);
 		NoErrors();
 	}
 

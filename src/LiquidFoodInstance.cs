@@ -86,7 +86,7 @@ public class LiquidFoodInstance
 
 	public void SetColor(Color color)
 	{
-		LiquidColor = color;
+		Paint(color);
 	}
 
 	// Adds a food's share: its raw liquid colour and what it turns into per cooking state, its cooking, taste and cooking quality.

@@ -162,7 +162,7 @@ public class ObeunWater : MonoBehaviour
             Singleton<EumsikJojulja>.Instance.DestroyLiquidFoodGameObject(lqdFgo);
         }
 
-        lqdFgo.Instance.SetColor(currentColor);
+        lqdFgo.Instance.LiquidColor = currentColor;
 
         if (lqdFgo.Instance.Baked > 0 && Time.frameCount % 5 == 0)
         {

@@ -149,7 +149,7 @@ public class Issue8Tests : IDisposable
 		Host.RunSeconds(5f);
 		Assert.NotNull(food.Object.GetComponent<GiguBupoom>());
 		Assert.InRange(food.Fryed, 0.49f, 0.51f);
-		Near(liquid.LiquidFryedColor, liquid.GetColor());
+		Near(new Color(0.9f, 0.9f, 0.6f, 1f) * EumsikGakChae.FryedColor, liquid.GetColor());
 		Assert.InRange(Object.FindObjectOfType<Oil>().MaxTimeSpeed, 9.9f, 10f);
 		var p = new Vector2(840, 360);
 		Touch(p, TouchPhase.Began);

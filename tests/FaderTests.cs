@@ -42,7 +42,7 @@ public class FaderTests
 		{
 			Host.Reset();
 			Host.RegisterScene("Doip", () => { });
-			var gui = Issue7Tests.Hub(SceneLoader.SceneList.Sikdang);
+			var gui = ToolSwitchingAndRestaurantHudTests.Hub(SceneLoader.SceneList.Sikdang);
 			Host.RunSeconds(1f);
 			if (key)
 				Host.PressKey(KeyCode.Escape);

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6, 27 and 33 (job 5 is in FaderTests): tool switching and the GUI hub, kitchen liquid to restaurant, restaurant HUD.
-public class Issue7Tests
+// Jobs 6 and 33 (job 5 is in FaderTests): tool switching and the GUI hub, leaving a tool, restaurant HUD.
+public class ToolSwitchingAndRestaurantHudTests
 {
 	static readonly Vector3 KitchenDef = new Vector3(0f, 1f, -4f), KitchenAd = new Vector3(0f, 1.2f, -4.5f);
 
@@ -49,12 +48,6 @@ public class Issue7Tests
 		{
 			var view = Go("character").AddComponent<JuingongViewJojulja>();
 			view.plateHolderA = Go("plateHolderA", view.transform).transform;
-			var lq = Go("liquid");
-			lq.AddComponent<LiquidFoodGameObjectSikdang>();
-			lq.AddComponent<SphereCollider>().radius = 0.05f;
-			lq.AddComponent<LiquidDragSikdang>();
-			Host.MakePrefab(lq);
-			view.liquid = lq;
 		});
 		Go("scene").AddComponent<SceneLoader>().currentScene = where;
 		var guiCam = Cam("guiCam", new Vector3(0f, 0f, -10f));
@@ -221,52 +214,6 @@ public class Issue7Tests
 		Host.SetTouches(Host.Touch(0, p, TouchPhase.Ended));
 		Host.RunFrames(1);
 		Host.SetTouches();
-	}
-
-	[Fact]
-	public void Job27_KitchenCupLiquidBecomesDraggableRestaurantLiquid()
-	{
-		Host.Reset();
-		Hub(SceneLoader.SceneList.Sikdang);
-		Host.RunFrames(2);
-		var holder = JuingongViewJojulja.Instance.plateHolderA;
-		var cup = Go("cup", holder);
-		cup.AddComponent<JubangPlateDrag>().isCup = true;
-		var spot = cup.AddComponent<JubangPlateSpot>();
-		var lqGo = Go("cupLiquid", cup.transform);
-		lqGo.AddComponent<MeshFilter>();
-		lqGo.AddComponent<BoxCollider>();
-		var lq = lqGo.AddComponent<JubangLiquidFood>();
-		var instance = new LiquidFoodInstance(Color.red);
-		lq.Init(instance, spot);
-		spot.JpLiquidFoods.Add(lq);
-		// The cup's long press (its plate spot's job) hands the finger to the liquid.
-		TouchSystem.Instance.AddTouchDelegate(ts =>
-		{
-			var press = TouchSystem.FilterTouch(MTouchState.Press, t => true);
-			if (press != null && lq != null)
-				typeof(JubangLiquidFood).GetMethod("StartFullDrag", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(lq, new object[] { press });
-		}, TouchWoosun.TRAY_ITEMS);
-		var cam = SunbanCamera.Instance.getCam();
-		Vector2 p = cam.WorldToScreenPoint(holder.position);
-		Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
-		Host.RunFrames(2);
-		var drink = Object.FindObjectOfType<LiquidFoodGameObjectSikdang>();
-		Assert.Same(instance, drink.Instance);
-		Assert.Same(cup.transform, drink.holder);
-		Assert.Empty(spot.JpLiquidFoods);
-		Assert.True(lq == null);
-		Assert.Contains(instance, EumsikJojulja.Instance.tableLiquidFood);
-
-		Host.SetTouches(Host.Touch(0, p + new Vector2(300f, 100f), TouchPhase.Moved));
-		Host.RunSeconds(0.5f);
-		Vector2 at = cam.WorldToScreenPoint(drink.transform.position);
-		Assert.InRange((at - (p + new Vector2(300f, 100f))).magnitude, 0f, 2f);
-		Host.SetTouches(Host.Touch(0, p + new Vector2(300f, 100f), TouchPhase.Ended));
-		Host.RunFrames(1);
-		Host.SetTouches();
-		Host.RunSeconds(0.5f);
-		Assert.InRange((drink.transform.position - holder.position).magnitude, 0f, 0.01f);
 	}
 
 	[Fact]

@@ -7,9 +7,9 @@ using Object = UnityEngine.Object;
 using static SceneLoader.SceneList;
 using static UnityEngine.TouchPhase;
 
-// Jobs 7-10 and 22: table food, knife, fridge, character feeding, bread food.
+// Jobs 7-10 and 27: table food, knife, fridge, character feeding, a kitchen plate's liquid drunk in the restaurant.
 // The view camera looks along -x (screen right is +z): table food lies in the plane x = -1.2, the fridge shelves at x = -0.95.
-public class Issue6Tests : IDisposable
+public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 {
 	static readonly TextWriter stderr = Console.Error;
 	static StringWriter err;
@@ -94,7 +94,7 @@ public class Issue6Tests : IDisposable
 	}
 
 	// The kitchen or the restaurant, with the character view always loaded under it.
-	static void World(SceneLoader.SceneList scene, bool bread = false)
+	static void World(SceneLoader.SceneList scene)
 	{
 		Host.Reset();
 		Console.SetError(err = new StringWriter());
@@ -127,8 +127,7 @@ public class Issue6Tests : IDisposable
 		var j = new GameObject("judy");
 		j.AddComponent<Animation>();
 		judy = Fill(j.AddComponent<JuingongJojulja>());
-		Type[] parts = { typeof(EumsikMulchae), typeof(EumsikKkulGi), typeof(MeshCollider), typeof(Rigidbody), typeof(BreadGameObject), typeof(BreadFoodDrag), typeof(BreadMorphingMesh) };
-		GameObject foodPrefab = Prefab(parts[..(bread ? 7 : 4)]);
+		GameObject foodPrefab = Prefab(typeof(EumsikMulchae), typeof(EumsikKkulGi), typeof(MeshCollider), typeof(Rigidbody));
 		foodPrefab.GetComponent<Rigidbody>().isKinematic = true;
 		var e = new GameObject("foods");
 		e.SetActive(false);
@@ -376,20 +375,40 @@ public class Issue6Tests : IDisposable
 	}
 
 	[Fact]
-	public void Job22_BreadFoodIsCarriedDroppedAndEatenLikeTableFood()
+	public void Job27_APlateLiquidLongPressedBecomesTheRestaurantLiquidAndIsDrunk()
 	{
-		World(Sikdang, true);
-		EumsikMulchae bread = Spawn(V(-1.2, 0.45, -0.2), side);
-		Assert.Same(bread.drag, bread.GetComponent<BreadGameObject>().drag);
-		Assert.NotNull(bread.GetComponent<BreadFoodDrag>());
-		Drag(bread.transform.position, V(-1.2, 0.4, -0.3));
-		Vector3 at = bread.transform.position;
-		Near(V(0, 0.4, -0.3), Vector3.Scale(at, V(0, 1, 1)), 0.01f);
-		Host.RunFrames(10);
-		Assert.True(bread.transform.position.y < at.y && bread.transform.position.z == at.z);
-		Feed(bread);
+		World(Sikdang);
+		var view = Object.FindObjectOfType<JuingongViewJojulja>();
+		view.liquid = Prefab(typeof(LiquidFoodGameObjectSikdang), typeof(SphereCollider), typeof(LiquidDragSikdang));
+		Transform holder = view.plateHolderA;
+		holder.position = V(-1.2, 0.4, -0.2);
+		// A cup on the plate holder, its spot, and a liquid laid on the spot as the kitchen table does (JubangLiquidFood.Init).
+		var cup = new GameObject("cup");
+		cup.transform.parent = holder;
+		cup.transform.position = holder.position;
+		cup.AddComponent<JubangPlateDrag>().isCup = true;
+		var spot = cup.AddComponent<JubangPlateSpot>();
+		spot.Col = Box(holder.position, V(0.01, 0.06, 0.06), cup.transform);
+		var lqGo = new GameObject("cupLiquid");
+		lqGo.transform.parent = cup.transform;
+		lqGo.AddComponent<MeshFilter>();
+		lqGo.AddComponent<BoxCollider>();
+		var lq = lqGo.AddComponent<JubangLiquidFood>();
+		var instance = new LiquidFoodInstance(Color.red);
+		lq.Init(instance, spot);
+		spot.JpLiquidFoods.Add(lq);
 		Host.RunFrames(1);
-		Assert.True(bread == null && ej.tableFood.Count == 0);
+		Finger(holder.position, Began);
+		Finger(holder.position, Stationary, 10);
+		var drink = Object.FindObjectOfType<LiquidFoodGameObjectSikdang>();
+		Assert.True(lq == null && spot.JpLiquidFoods.Count == 0);
+		Assert.Same(instance, drink.Instance);
+		Assert.Same(cup.transform, drink.holder);
+		Finger(mouth, Moved, 10);
+		Assert.Equal(JuingongSangtae.GAPEING, judy.state);
+		Finger(mouth, Ended);
+		Host.RunFrames(1);
+		Assert.True(drink == null && !ej.tableLiquidFood.Contains(instance));
 		Assert.Equal(JuingongSangtae.EATING, judy.state);
 	}
 

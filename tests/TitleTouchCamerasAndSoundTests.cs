@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 1-4: title screen, touch input, cameras and screen, sound.
-public class Jobs01to04Tests
+public class TitleTouchCamerasAndSoundTests
 {
 	static GameObject Obj(string name, Vector3 pos, Transform parent = null, bool button = false)
 	{

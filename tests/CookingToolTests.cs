@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 // Jobs 11 to 14: each tool scene on a kitchen rig (cameras, touch, sound, food manager, tool root); food comes in
 // through EumsikJojulja as the tray puts it down.
-public class Issue8Tests : IDisposable
+public class CookingToolTests : IDisposable
 {
 	static readonly TextWriter stderr = Console.Error;
 	static StringWriter err;

@@ -4,7 +4,7 @@ using UnityEngine.Advertisements;
 using Xunit;
 
 // Jobs 23-26, 28-32, 36: side tray, shaker, bottom trays and items, hearts, gift box, unlocking, grade, parental gate, spawn bounds.
-public class Issue10Tests
+public class TraysHeartsAdsAndGradeTests
 {
 	static Camera cam, gui;
 	static EumsikBoksa bp;

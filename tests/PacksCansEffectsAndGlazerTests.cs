@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Jobs 19, 20, 34, 35: ingredient packs, cans, effects, glazer.
-public class Issue9bTests
+public class PacksCansEffectsAndGlazerTests
 {
 	static StringWriter err;
 

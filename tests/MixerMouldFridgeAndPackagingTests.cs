@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 9, jobs 15 to 18 and 21: mixer, batter jug and moulds, chilling fridge, shaker pieces, packaging machine.
-public class Issue9aTests
+// Jobs 15 to 18 and 21: mixer, batter jug and moulds, chilling fridge, shaker pieces, packaging machine.
+public class MixerMouldFridgeAndPackagingTests
 {
 	static Camera cam;
 	static EumsikJojulja ej;

@@ -68,7 +68,7 @@ namespace UnityEngine
 
 	public class Renderer : Component
 	{
-		Material mat; int? owner; MaterialPropertyBlock block;
+		Material mat; int? owner;
 		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get => mat; set { mat = value; owner = null; } }
 		public Material material
@@ -80,10 +80,8 @@ namespace UnityEngine
 			}
 			set { mat = value; owner = GetInstanceID(); }
 		}
-		public void SetPropertyBlock(MaterialPropertyBlock properties)
-		{
-			block = properties == null ? null : new MaterialPropertyBlock { p = new Dictionary<int, object>(properties.p) };
-		}
+		// Rendering is not rebuilt: nothing reads the block back.
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { }
 	}
 
 	public class MeshRenderer : Renderer { }

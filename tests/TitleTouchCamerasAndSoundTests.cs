@@ -25,9 +25,10 @@ public class TitleTouchCamerasAndSoundTests
 		return cam.AddComponent<Camera>();
 	}
 
-	static void Tap(GameObject go)
+	static void Tap(GameObject go) { Tap(Camera.main.WorldToScreenPoint(go.transform.position)); }
+
+	internal static void Tap(Vector2 p)
 	{
-		Vector2 p = Camera.main.WorldToScreenPoint(go.transform.position);
 		Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
 		Host.RunFrames(1);
 		Host.SetTouches(Host.Touch(0, p, TouchPhase.Ended));

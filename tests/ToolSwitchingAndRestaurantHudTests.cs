@@ -178,11 +178,11 @@ public class ToolSwitchingAndRestaurantHudTests
 		var bubble = Object.FindObjectOfType<BubbleButton>();
 		Vector2 at = GUICamera.Instance.getCam().WorldToScreenPoint(bubble.transform.position);
 		GiguJojulja.Instance.isBackAllowed = false;
-		Tap(at);
+		TitleTouchCamerasAndSoundTests.Tap(at);
 		Host.RunSeconds(1.5f);
 		Assert.Equal("Knife", loader.currentScene);
 		GiguJojulja.Instance.isBackAllowed = true;
-		Tap(at);
+		TitleTouchCamerasAndSoundTests.Tap(at);
 		Assert.True(bubble.anim.IsPlaying("buttonAnimNormal"));
 		Host.RunSeconds(1.5f);
 		Assert.Equal("JuBang", loader.currentScene);
@@ -205,15 +205,6 @@ public class ToolSwitchingAndRestaurantHudTests
 		Assert.Equal("JuBang", loader.currentScene);
 		Assert.Null(GiguJojulja.Instance);
 		Assert.Equal(KitchenAd, cam.OrgPos);
-	}
-
-	static void Tap(Vector2 p)
-	{
-		Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
-		Host.RunFrames(1);
-		Host.SetTouches(Host.Touch(0, p, TouchPhase.Ended));
-		Host.RunFrames(1);
-		Host.SetTouches();
 	}
 
 	[Fact]

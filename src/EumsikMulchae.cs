@@ -46,7 +46,7 @@ public class EumsikMulchae : MonoBehaviour
 	[HideInInspector]
 	public float zPosition;
 
-	private Dictionary<int, EumsikGakChae> colliderToFoodInstance;
+	private Dictionary<int, EumsikGakChae> colliderToFoodInstance = new Dictionary<int, EumsikGakChae>();
 
 	public float customRenderScale = 1f;
 

@@ -1067,7 +1067,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 		EumsikGakChae.rootFoodInstance.Object.CheckValidObject();
 		EumsikGakChae.Sliced = true;
 		
-		EumsikGakChae.Object.trans.GetComponent<Rigidbody>().AddForce(1000000000000, 1000000000000, 0);
+		EumsikGakChae.Object.trans.GetComponent<Rigidbody>().AddForce(1E-12f, 1E-12f, 0);
 		
 	}
 	

@@ -184,6 +184,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 		EumsikMulchae a = Spawn(V(-1.2, 0.45, -0.2), side), b = Spawn(V(-1.2, 0.45, -0.32), side);
 		Assert.Equal(new[] { a.Instance, b.Instance }, ej.tableFood);
 		Assert.True(a.Instance.frontMaterial.renderQueue < b.Instance.frontMaterial.renderQueue);
+		Assert.Same(a.Instance, a.FindFoodInstanceForColliderIncludeTrash(a.GetComponent<Collider>()));
 		Drag(V(-1.2, 0.45, -0.15), V(-1.2, 0.38, -0.1));	// pressed just off the edge, within the finger
 		Near(V(0, 0.38, -0.1), Vector3.Scale(a.transform.position, V(0, 1, 1)), 0.01f);
 		Near(V(-1.2, 0.45, -0.32), b.transform.position);
@@ -236,6 +237,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 		whole.Instance.Fryed = 0.3f;
 		Swipe(0.7f);
 		Assert.Equal(new[] { whole.Instance }, ej.tableFood);
+		ej.FoodPrefab.GetComponent<Rigidbody>().isKinematic = false;	// a dynamic body takes the cut's force at once
 		Swipe(0.5f);
 		Assert.True(whole == null);
 		Assert.Equal(2, ej.tableFood.Count);

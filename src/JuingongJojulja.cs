@@ -571,7 +571,7 @@ public class JuingongJojulja : Singleton<JuingongJojulja> {
 			anim.CrossFadeQueued(HappyReactionClip1.name, 0.1f, QueueMode.PlayNow);
 			Singleton<SoriJojulja>.Instance.PlayEffect(HappyReactionFoodEffect, 0.4f);
 
-			yield return new WaitForSeconds( LoveFoodClip.length );
+			yield return new WaitForSeconds( HappyReactionClip1.length );
 			break;
 		case EumsikGop.LIKE:
 			anim.CrossFadeQueued(LikeFoodClip.name, 0.1f, QueueMode.PlayNow);
@@ -583,19 +583,19 @@ public class JuingongJojulja : Singleton<JuingongJojulja> {
 			anim.CrossFadeQueued(DislikeReactionClip.name, 0.1f, QueueMode.PlayNow);
 			Singleton<SoriJojulja>.Instance.PlayEffect(DislikeReactionFoodEffect, 0.4f);
 			
-			yield return new WaitForSeconds( LoveFoodClip.length );	
+			yield return new WaitForSeconds( DislikeReactionClip.length );	
 			break;
 		case EumsikGop.HATE:
 			anim.CrossFadeQueued(DislikeReactionClip.name, 0.1f, QueueMode.PlayNow);
 			Singleton<SoriJojulja>.Instance.PlayEffect(DislikeReactionFoodEffect, 0.4f);
 			
-			yield return new WaitForSeconds( LoveFoodClip.length );	
+			yield return new WaitForSeconds( DislikeReactionClip.length );	
 			break;
 		case EumsikGop.IGNORE:
 			anim.CrossFadeQueued(DislikeReactionClip.name, 0.1f, QueueMode.PlayNow);
 			Singleton<SoriJojulja>.Instance.PlayEffect(DislikeReactionFoodEffect, 0.4f);
 			
-			yield return new WaitForSeconds( LoveFoodClip.length );	
+			yield return new WaitForSeconds( DislikeReactionClip.length );	
 			break;
 		}
 
@@ -675,7 +675,7 @@ public class JuingongJojulja : Singleton<JuingongJojulja> {
 				anim.CrossFadeQueued(SaltyFoodClip.name, 0.1f, QueueMode.CompleteOthers);
                 Singleton<SoriJojulja>.Instance.PlayEffect(SaltyFoodEffect, 0.4f);
 
-                yield return new WaitForSeconds(HotSauceFoodClip.length);
+                yield return new WaitForSeconds(SaltyFoodClip.length);
                 break;
         }
 

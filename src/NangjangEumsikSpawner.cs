@@ -55,6 +55,7 @@ public class NangjangEumsikSpawner : MonoBehaviour
 			return;
 
 		Singleton<NangJangJojulja>.Instance.OnFrigdeClosed -= OnFrigdeClosed;
+		Singleton<NangJangJojulja>.Instance.OnFrigdeOpen -= OnFridgeOpen;
 	}
 
 	public void OnFridgeOpen()

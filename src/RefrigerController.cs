@@ -260,7 +260,7 @@ public class RefrigerController : Singleton<RefrigerController>
             yield return new WaitForSeconds(0.5f);
 
             isClosed = true;
-            Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<PicaSoriJungsim>.Instance.FridgeOpen, 1, -1);
+            Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<PicaSoriJungsim>.Instance.FridgeClose, 1, -1);
         }
 
         yield return null;

@@ -768,7 +768,7 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 		
 		List<Vector3> mousePositons = new List<Vector3>(n+1);
 		mousePositons.Add(p);
-		for (int i =0; i <= n; i++)
+		for (int i =1; i <= n; i++)
 		{
 			float t = (float)i/(float)n;
 			Vector3 v = Vector3.Lerp(p, lastTouchP, t);

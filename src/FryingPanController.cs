@@ -147,6 +147,8 @@ public class FryingPanController : Singleton<FryingPanController>
         if (EumsikJojulja != null)
         {
             EumsikJojulja.OnFoodGameObjectSpawned -= OnFoodGameObjectSpawned;
+            EumsikJojulja.OnComputeFoodSpawnPosition -= ComputeFoodSpawnPosition;
+            EumsikJojulja.OnLiquidObjectSpawned -= OnLiquidObjectSpawned;
         }
 
         fryingLoop.Source.volume = 0f;
@@ -253,7 +255,7 @@ public class FryingPanController : Singleton<FryingPanController>
                                                   Maegae3.UnitaryMul(go.rootAABBSize, fgo.Scale));
                 if (newBound.Intersects(currentBounds))
                 {
-                    acc = posCorrection + (newBound.center - currentBounds.center).normalized *
+                    acc += posCorrection + (newBound.center - currentBounds.center).normalized *
                         (float)((Mathf.Max(currentBounds.size.x, currentBounds.size.y) +
                                  Mathf.Max(newBound.size.x, newBound.size.y)) * 0.5);
                     ++collisions;

@@ -163,7 +163,20 @@ public class CookingToolTests : IDisposable
 		gigu.DestroyTool();
 		Host.RunFrames(1);
 		Assert.True(pan == null);
+		var after = Food(new Vector3(0.3f, 0.02f, 0)); // the pan gone, it places nothing
+		Assert.Equal(new Vector2(0.3f, 0.02f), ej.SolveSpawnPoint(after.Object, true));
 		NoErrors();
+	}
+
+	// A food put down on two others moves by the mean of the pushes off each.
+	[Fact]
+	public void PanSpawnPointAveragesThePushesOffTheFoodsItOverlaps()
+	{
+		Pan();
+		Food(new Vector3(-0.02f, 0, 0));
+		Food(new Vector3(0, -0.02f, 0));
+		var p = ej.SolveSpawnPoint(Food(Vector3.zero).Object, true);
+		Assert.True((p - new Vector2(0.02f, 0.02f)).magnitude < 1e-4f, p.x + ", " + p.y);
 	}
 
 	static NambiJojulja Pot()

@@ -331,7 +331,7 @@ public class CookingToolTests : IDisposable
 		NoErrors();
 	}
 
-	// A pack on the table has no food object: the pan and the pot skip it and still cook the food after it.
+	// A pack on the table has no food object, nor has a liquid the pot adds: the pan and the pot skip them and cook what follows.
 	[Fact]
 	public void PanAndPotCookFoodLyingAfterAPack()
 	{
@@ -340,9 +340,12 @@ public class CookingToolTests : IDisposable
 			if (tool == 0) Pan(); else Pot();
 			var pack = Food(new Vector3(0.05f, 0.02f, 0), "CreatePack");
 			var food = Food(new Vector3(0, 0.02f, 0));
+			Call("addTableLiquid", new LiquidFoodInstance(Color.white)); // a liquid with no object, as the pot adds
+			var liquid = Liquid(Vector3.zero);
 			Host.RunSeconds(1f);
 			Assert.Null(pack.Object);
 			Assert.InRange(tool == 0 ? food.Fryed : food.Boiled, 0.09f, 0.11f);
+			Assert.InRange(tool == 0 ? liquid.Fryed : liquid.Boiled, 0.09f, 0.11f);
 			NoErrors();
 		}
 	}

@@ -118,12 +118,14 @@ public class ObeunJojulja : Singleton<ObeunJojulja>
 				{
 					if (Singleton<EumsikJojulja>.Instance.GetTableFood().Count > 0)
 						StartCoroutine("SetRigid");
+					StopCoroutine("Open");
 					StartCoroutine("Close");
 				}
 				else
 				{
 					Singleton<SoriJojulja>.Instance.StopAllEffects();
 
+					StopCoroutine("Close");
 					StartCoroutine("Open");
 
 					if (Singleton<EumsikJojulja>.Instance.GetTableFood().Count > 0)

@@ -58,7 +58,6 @@ public class BoilWater : MonoBehaviour
 
 		t += Time.deltaTime * (MaxTimeSpeed * (warmupFactor));
 		float maxWaveHeight = (MaxWaveHeight * (warmupFactor));
-		t += Time.deltaTime * (MaxTimeSpeed * (warmupFactor));
 		for (int i = 0; i < verticesOrg.Length; i++) {
 			var v = verticesOrg [i];
 
@@ -95,6 +94,6 @@ public class BoilWater : MonoBehaviour
 
 	public void UpdateColor (Color currentColor)
 	{
-		colorTarget = currentColor;
+		bc.tgcolor = currentColor;
 	}
 }

@@ -64,8 +64,6 @@ public class Oil : MonoBehaviour
         t += Time.deltaTime * (MaxTimeSpeed * tt);
         float height = MaxWaveHeight * tt;
 
-        t += Time.deltaTime * (MaxTimeSpeed * tt);
-
         for (int i = 0; i < verticesOrg.Length; i++)
         {
             Vector3 v = verticesOrg[i];

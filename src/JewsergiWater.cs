@@ -27,6 +27,7 @@ public class JewsergiWater : MonoBehaviour
     MeshFilter mf;
     int[] indices;
     Vector3[] normals;
+    Vector3[] normalsOrg;
 
     float magTemp = 0;
     float mag;
@@ -49,6 +50,7 @@ public class JewsergiWater : MonoBehaviour
         verticesOrg = mesh.vertices;
         verticesBuffer = mesh.vertices;
         normals = mesh.normals;
+        normalsOrg = mesh.normals;
         indices = mesh.GetIndices(0);
 
         isFillStart = false;
@@ -173,6 +175,7 @@ public class JewsergiWater : MonoBehaviour
     void OnDestroy()
     {
         mesh.vertices = verticesOrg;
+        mesh.normals = normalsOrg;
     }
 
     public void SetFade()
@@ -182,7 +185,7 @@ public class JewsergiWater : MonoBehaviour
 
     public void UpdateColor(Color currentColor)
     {
-        colorTarget = currentColor;
+        lqdFgo.tgColor = currentColor;
     }
 
     public Color GetColor()

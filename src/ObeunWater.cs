@@ -31,6 +31,7 @@ public class ObeunWater : MonoBehaviour
     MeshFilter mf;
     int[] indices;
     Vector3[] normals;
+    Vector3[] normalsOrg;
 
     float magTemp;
     float mag;
@@ -53,6 +54,7 @@ public class ObeunWater : MonoBehaviour
         verticesBuffer = mesh.vertices;
 
         normals = mesh.normals;
+        normalsOrg = mesh.normals;
         indices = mesh.GetIndices(0);
 
         isFillStart = false;
@@ -180,6 +182,7 @@ public class ObeunWater : MonoBehaviour
     private void OnDestroy()
     {
         mesh.vertices = verticesOrg;
+        mesh.normals = normalsOrg;
     }
 
     public void SetFade()
@@ -189,7 +192,7 @@ public class ObeunWater : MonoBehaviour
 
     public void UpdateColor(Color currentColor)
     {
-        colorTarget = currentColor;
+        lqdFgo.tgColor = currentColor;
     }
 
     public Color GetColor()

@@ -42,6 +42,7 @@ public class ZubGiMixture : Singleton<ZubGiMixture>
 	private MeshFilter mf;
 	int[] indices;
 	Vector3[] normals;
+	Vector3[] normalsOrg;
 	float magTemp = 0;
 
 	float mag = 0;
@@ -67,6 +68,7 @@ public class ZubGiMixture : Singleton<ZubGiMixture>
 		verticesBuffer = mesh.vertices;
 
 		normals = mesh.normals;
+		normalsOrg = mesh.normals;
 		indices = mesh.GetIndices (0);
 
 		isFillStart = false;
@@ -221,6 +223,7 @@ public class ZubGiMixture : Singleton<ZubGiMixture>
 	{
         // Restores the shared mesh, whose vertices the waves have overwritten.
         mesh.vertices = verticesOrg;
+        mesh.normals = normalsOrg;
     }
 
 

@@ -58,7 +58,6 @@ public abstract class SunbanJijum : MonoBehaviour
         }
 
         Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.TRAY_ITEMS);
-        isJubangTable = false;
     }
 
     public void Render(ref int topRenderQueue)
@@ -418,7 +417,7 @@ public abstract class SunbanJijum : MonoBehaviour
         // random tray items position
         randomSeed += tf.transform.GetSiblingIndex();
 
-        float radius = TrayFoods.Count == 0 ? 0f : 0.01f;
+        float radius = TrayFoods == null || TrayFoods.Count == 0 ? 0f : 0.01f;
         UnityEngine.Random.seed = randomSeed;
         Vector3 randomPos = UnityEngine.Random.insideUnitCircle * radius;
 
@@ -688,7 +687,7 @@ public abstract class SunbanJijum : MonoBehaviour
     {
         Debug.Log("bbbbbbb");
         // right now, there should be only one asset at bowls..
-        if (TrayLiquidFoods.Count == 0)
+        if (TrayLiquidFoods == null || TrayLiquidFoods.Count == 0)
         {
             GameObject waterObject = Instantiate(Singleton<SunbanJojulja>.Instance.TrayLiquidFoodPrefab, transform.position, transform.rotation);
 

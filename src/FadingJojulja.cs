@@ -42,7 +42,7 @@ public class FadingJojulja : MonoBehaviour
 		clearBlack.a = 0f;
 		clearWhite = Color.white;
 		clearWhite.a = 0f;
-		black = Color.white;
+		black = Color.black;
 		if (StartBlack)
 		{
 			SetColor(black);

@@ -36,6 +36,16 @@ public class FaderTests
 	}
 
 	[Fact]
+	public void Job5_FadeToBlackEndsBlack()
+	{
+		Host.Reset();
+		var fader = MakeFader(0.5f);
+		fader.FadeToBlack();
+		Host.RunSeconds(1f);
+		Assert.Equal(Color.black, fader.FadeTransforms[0].GetComponent<Renderer>().material.color);
+	}
+
+	[Fact]
 	public void Job5_BackKeyAndHomeButtonSaveLastTimeFadeAndLoadDoip()
 	{
 		foreach (bool key in new[] { true, false })

@@ -60,6 +60,7 @@ public class GradeUI : Singleton<GradeUI>
 			}
 			else if(curGradeIdxVal != 0)
 			{
+				curGradeIdxVal = 0;
 				StartCoroutine(upgradeEffectOnCo());
 				
 			}
@@ -87,6 +88,7 @@ public class GradeUI : Singleton<GradeUI>
 			}
 			else if(curGradeIdxVal != 1)
 			{
+				curGradeIdxVal = 1;
 				StartCoroutine(upgradeEffectOnCo());
 			}
 			curGradeIdxVal = 1;
@@ -113,6 +115,7 @@ public class GradeUI : Singleton<GradeUI>
 			}
 			else if(curGradeIdxVal != 2)
 			{
+				curGradeIdxVal = 2;
 				StartCoroutine(upgradeEffectOnCo());
 			}
 			curGradeIdxVal = 2;
@@ -140,6 +143,7 @@ public class GradeUI : Singleton<GradeUI>
 			}
 			else if(curGradeIdxVal != 3)
 			{
+				curGradeIdxVal = 3;
 				StartCoroutine(upgradeEffectOnCo());
 			}
 			curGradeIdxVal = 3;

@@ -473,7 +473,7 @@ public class TraysHeartsAdsAndGradeTests
 			g.gradeANum = 2; g.gradeBNum = 3; g.gradeCNum = 4; g.gradeDNum = 5;
 			g.exitButton = g.gameObject.AddComponent<BoxCollider>();
 			g.gradeButton = Add<GradeButton>(new GameObject("button"), b => b.tm = b.gameObject.AddComponent<TextMesh>());
-			g.upgradeEffect = Add<UpgradeUI>(new GameObject("upgrade"), u => { u.backImg = new GameObject(); u.grade = u.gameObject.AddComponent<SpriteRenderer>(); }).gameObject;
+			g.upgradeEffect = Add<UpgradeUI>(new GameObject("upgrade"), u => { u.backImg = new GameObject(); u.grade = u.gameObject.AddComponent<SpriteRenderer>(); u.spriteC = new Sprite(); u.spriteD = new Sprite(); }).gameObject;
 			g.upgradeEffect.SetActive(false);
 		});
 		Func<string> texts = () => ui.gradeA.tm.text + " " + ui.gradeB.tm.text + " " + ui.gradeC.tm.text + " " + ui.gradeD.tm.text;
@@ -483,6 +483,8 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.Equal("2/4", ui.gradeButton.tm.text);
 		ui.UpdateUI(5);
 		Assert.True(ui.upgradeEffect.activeSelf && ui.gradeD.icon.activeSelf);
+		var up = ui.upgradeEffect.GetComponent<UpgradeUI>();
+		Assert.Same(up.spriteD, up.grade.sprite); // the popup shows the tier just reached
 		Assert.Equal("2/2 3/3 4/4 3/5", texts());
 		ui.UpdateUI(4);
 		Assert.Equal(16, PlayerPrefs.GetInt("GradeNum"));

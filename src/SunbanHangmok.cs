@@ -34,6 +34,7 @@ public class SunbanHangmok : MonoBehaviour
 
     Vector3 orgPos;
     Quaternion orgRot;
+    Quaternion orgParticleRot;
     Quaternion upsideDownRot;
 
     Vector3 orgScale;
@@ -74,6 +75,7 @@ public class SunbanHangmok : MonoBehaviour
         orgPos = trans.localPosition;
         orgRot = trans.rotation;
         orgScale = trans.localScale;
+        orgParticleRot = particleSystem.transform.localRotation;
 
         //Add Touch
         Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.TRAY_ITEMS);
@@ -221,7 +223,7 @@ public class SunbanHangmok : MonoBehaviour
                         v = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
                     }
 
-                    Quaternion particle = Quaternion.Euler(particleSystem.transform.localRotation.eulerAngles.x + Singleton<GiguJojulja>.Instance.TrayItemParticleOffsetX, particleSystem.transform.localRotation.eulerAngles.y, particleSystem.transform.localRotation.eulerAngles.z);
+                    Quaternion particle = Quaternion.Euler(orgParticleRot.eulerAngles.x + Singleton<GiguJojulja>.Instance.TrayItemParticleOffsetX, orgParticleRot.eulerAngles.y, orgParticleRot.eulerAngles.z);
 
                     particleSystem.transform.localRotation = particle;
 

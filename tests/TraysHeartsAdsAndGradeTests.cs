@@ -252,12 +252,14 @@ public class TraysHeartsAdsAndGradeTests
 		});
 		Host.RunFrames(1);
 		var food = Food(new Vector3(0f, 0f, 0.5f));
+		Singleton<GiguJojulja>.Instance.TrayItemParticleOffsetX = 10f;
 		tray.Open();
 		Vector3 up = new Vector3(0f, 0.5f, 0.65f), down = new Vector3(0f, 0.5f, 0.35f);
 		Drag(shaker.transform.position, 10, up, down, up, down);
 		Assert.Equal(4f, food.Instance.Peppery);
 		Assert.Equal(20, shaker.burstParticleSystem.particleCount);
 		Assert.Equal(Color.red, food.Instance.frontMaterial.GetColor("_SplatColor"));
+		Assert.True((shaker.particleSystem.transform.localRotation * Vector3.forward - Quaternion.Euler(10f, 0f, 0f) * Vector3.forward).magnitude < 0.01f); // the offset is added once
 		Assert.True(tray.IsClosed);
 	}
 

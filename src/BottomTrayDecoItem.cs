@@ -78,7 +78,7 @@ public class BottomTrayDecoItem : MonoBehaviour
 		boxCol = GetComponent<BoxCollider>();
 		trans = base.transform;
 		orgPos = trans.localPosition;
-		orgRot = trans.rotation;
+		orgRot = trans.localRotation;
 		orgScale = trans.localScale;
 		curRot = trans.localRotation;
 		Singleton<TouchSystem>.Instance.AddTouchDelegate(OnTouch, TouchWoosun.TRAY_ITEMS);
@@ -260,7 +260,7 @@ public class BottomTrayDecoItem : MonoBehaviour
 				RaycastHit hitInfo;
 				if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, 1 << LayerMask.NameToLayer("decoObj")))
 				{
-					trans.rotation = Quaternion.FromToRotation(new Vector3(0f, 0f, -1f), hitInfo.normal);
+					curRot = Quaternion.Inverse(trans.parent.rotation) * Quaternion.FromToRotation(new Vector3(0f, 0f, -1f), hitInfo.normal);
 					position = hitInfo.point;
 					currentHit = hitInfo;
 				}

@@ -365,7 +365,7 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.Equal(ribbonTex, togo.transform.GetChild(3).GetChild(0).GetChild(0).GetComponent<Renderer>().material.mainTexture);
 		Assert.True(Foods.curTogoBoxTexture == boxTex && Foods.curTogoBoxRibbonTexture == ribbonTex);
 		Drag(sticker.transform.position, 10, cake.transform.position);
-		Assert.NotNull(cake.GetComponentInChildren<DecoItem>());
+		Assert.True((cake.GetComponentInChildren<DecoItem>().transform.rotation * Vector3.back - Vector3.up).magnitude < 0.01f); // it lies on the surface
 		Drag(bag.transform.position, 10, new Vector3(2f, 0.3f, 1f));
 		Color32[] painted = cream.GetComponent<MeshFilter>().sharedMesh.colors32;
 		Assert.True(painted[0].Equals(new Color32(255, 0, 0, 255)) && painted[1].a == 0);

@@ -83,8 +83,8 @@ public class BottomTraySauceItem : MonoBehaviour
         boxCol = GetComponent<BoxCollider>();
         trans = transform;
         orgPos = trans.localPosition;
-        orgRot = trans.rotation;
-        curRot = trans.rotation;
+        orgRot = trans.localRotation;
+        curRot = trans.localRotation;
         orgScale = trans.localScale;
         Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(OnTouch), TouchWoosun.TRAY_ITEMS);
         Singleton<BottomTopingSunbanJojulja>.Instance.OnBottomSunbanOpen += OnBottomSunbanOpen;
@@ -234,11 +234,11 @@ public class BottomTraySauceItem : MonoBehaviour
             if (dragState == DragState.FULL)
             {
                 RaycastHit raycastHit;
-                if (!Singleton<BottomDecoSunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out raycastHit, 1000f))
+                if (!Singleton<BottomTopingSunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out raycastHit, 1000f))
                 {
-                    if (!Singleton<BottomDecoSunbanJojulja>.Instance.IsClosed)
+                    if (!Singleton<BottomTopingSunbanJojulja>.Instance.IsClosed)
                     {
-                        Singleton<BottomDecoSunbanJojulja>.Instance.CloseP();
+                        Singleton<BottomTopingSunbanJojulja>.Instance.CloseP();
                         Singleton<GuiJojulja>.Instance.ShowBackBtn();
                     }
                     upsideDownRot = Quaternion.identity * Quaternion.Euler(Onrotation);
@@ -251,7 +251,6 @@ public class BottomTraySauceItem : MonoBehaviour
                     {
                         vector = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<BottomDecoSunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
                     }
-                    vector = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
                     zero = Vector3.Lerp(zero, vector, num);
                     curRot = Quaternion.Slerp(curRot, upsideDownRot, num);
                     attachScale = Vector3.Lerp(attachScale, targetAttachScale, num);

@@ -377,6 +377,14 @@ public class TraysHeartsAdsAndGradeTests
 		Host.RunSeconds(2f);
 		Color c = bowl.GetComponent<Renderer>().material.color;
 		Assert.True(c.r < 0.01f && c.b > 0.99f);
+		top.IsClosed = false;
+		Singleton<GiguJojulja>.Instance.TrayParallel = false;
+		Vector2 on = cam.WorldToScreenPoint(sauce.transform.position), off = cam.WorldToScreenPoint(new Vector3(3f, 0f, -1f));
+		Touch(on, TouchPhase.Began);
+		Touch(on, TouchPhase.Stationary, 10);
+		Touch(off, TouchPhase.Moved, 10);
+		Assert.True(top.IsClosed); // the sauce closes its own tray
+		Assert.Equal(9.5f, sauce.transform.position.y, 1); // on the camera plane: the trays are not parallel
 	}
 
 	[Fact]

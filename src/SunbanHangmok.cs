@@ -73,7 +73,7 @@ public class SunbanHangmok : MonoBehaviour
         trans = transform;
 
         orgPos = trans.localPosition;
-        orgRot = trans.rotation;
+        orgRot = trans.localRotation;
         orgScale = trans.localScale;
         orgParticleRot = particleSystem.transform.localRotation;
 

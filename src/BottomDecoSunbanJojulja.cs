@@ -241,10 +241,11 @@ public class BottomDecoSunbanJojulja : Singleton<BottomDecoSunbanJojulja>
     }
     public void OnItemChange(int idx)
     {
-        if (OnBottomSunbanOpen != null) OnBottomSunbanOpen();
+        if (OnBottomSunbanOpen != null && (currentIdx != idx || IsClosed)) OnBottomSunbanOpen();
         if (OnButtonClicked != null) OnButtonClicked(idx);
         if (currentIdx == idx && !IsClosed)
         {
+            if (OnBottomSunbanClosed != null) OnBottomSunbanClosed();
             IsClosed = true;
             Singleton<GuiJojulja>.Instance.ShowBackBtn();
         }

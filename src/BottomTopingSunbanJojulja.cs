@@ -248,7 +248,7 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 
 	public void OnItemChange(int idx)
 	{
-        if (OnBottomSunbanOpen != null)
+        if (OnBottomSunbanOpen != null && (currentIdx != idx || IsClosed))
         {
             OnBottomSunbanOpen();
         }
@@ -258,6 +258,10 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
         }
 		if (currentIdx == idx && !IsClosed)
 		{
+            if (OnBottomSunbanClosed != null)
+            {
+                OnBottomSunbanClosed();
+            }
             IsClosed = true;
 			Singleton<GuiJojulja>.Instance.ShowBackBtn();
 		}

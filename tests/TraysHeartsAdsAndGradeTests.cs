@@ -315,8 +315,12 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.Equal(-0.015f, top.PlateHolder.localPosition.z, 4); // the 4:3 shift is kept
 		Drag(new Vector3(2.4f, 0f, -1.5f), 10, new Vector3(2f, 0f, -1.5f));
 		Assert.InRange(top.PlateHolder.localPosition.z, 0.33f, 0.43f);
+		int opened = 0, closed = 0;
+		top.OnBottomSunbanOpen += () => opened++;
+		top.OnBottomSunbanClosed += () => closed++;
 		Tap(gui, topTab(1));
 		Assert.True(top.IsClosed);
+		Assert.True(opened == 0 && closed == 1); // closing by the tab tells the listeners so
 	}
 
 	[Fact]

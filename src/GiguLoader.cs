@@ -47,7 +47,7 @@ public class GiguLoader : Singleton<GiguLoader>
 
         Singleton<TrayToolButton>.Instance.jplate.Clear();
 
-        loadingScene = false;
+        loadingScene = true;
         this.autoFoodImport = autoFoodImport;
         this.targetScene = sceneName;
 
@@ -159,6 +159,7 @@ public class GiguLoader : Singleton<GiguLoader>
 
     public void LoadFinished()
     {
+        loadingScene = false;
         if(GiguJojulja.Instance == null)
             return;
         

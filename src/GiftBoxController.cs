@@ -60,7 +60,7 @@ public class GiftBoxController : Singleton<GiftBoxController>
 	public void DeleteGiftBox()
 	{
 		this.anim.Stop();
-		this.trans.localPosition = Vector3.zero;
+		this.trans.localPosition = this.originBoxPos;
 	}
 
 	private IEnumerator ReleaseGiftBoxCo()

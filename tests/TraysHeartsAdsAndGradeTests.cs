@@ -432,14 +432,13 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.False(Data.ExFoodPossible(1) || hub.congratsAdUI.activeSelf);
 		Tap(gui, ad.hideCol);
 		Assert.False(hub.watchAdUI.activeSelf);
-		Assert.Equal(Vector3.zero, box.transform.localPosition);
-		box.transform.localPosition = new Vector3(0f, 0f, 1f);
+		Assert.Equal(new Vector3(0f, 0f, 1f), box.transform.localPosition); // back where it was placed
 		Tap(cam, box);
 		Host.AdResult = ShowResult.Finished;
 		Tap(gui, ad.getItCol);
 		Assert.True(Data.ExFoodPossible(1) && !Data.ExFoodPossible(2));
 		Assert.True(hub.congratsAdUI.activeSelf && !hub.watchAdUI.activeSelf);
-		Assert.Equal(Vector3.zero, box.transform.localPosition);
+		Assert.Equal(new Vector3(0f, 0f, 1f), box.transform.localPosition);
 	}
 
 	[Fact]

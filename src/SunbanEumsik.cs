@@ -246,4 +246,10 @@ public class SunbanEumsik : MonoBehaviour
 
         yield return null;
     }
+
+    void OnDestroy()
+    {
+        if (Singleton<TouchSystem>.Instance != null)
+            Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
+    }
 }

@@ -48,7 +48,6 @@ public class BottomTopingDecoButton : MonoBehaviour
             touch = TouchSystem.FilterTouch(MTouchState.Press, new TouchSystem.TouchCondition(TouchFilter), false);
             if (touch != null)
             {
-                Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<PicaSoriJungsim>.Instance.ToolBackButton, 1f, -1);
                 OnRelease();
                 touch = null;
             }

@@ -71,7 +71,7 @@ public class GetNewItemUI : MonoBehaviour
 				LocalDataController.Instance.SetHeartNum(LocalDataController.Instance.GetHeartNum() - 20);
 				base.gameObject.SetActive(false);
 			}
-			this.touch = TouchSystem.FilterTouch(MTouchState.Press, new TouchSystem.TouchCondition(this.noTouchFilter), false);
+			this.touch = this.touch ?? TouchSystem.FilterTouch(MTouchState.Press, new TouchSystem.TouchCondition(this.noTouchFilter), false);
 			if (this.touch != null)
 			{
 				base.gameObject.SetActive(false);

@@ -252,12 +252,14 @@ public class TraysHeartsAdsAndGradeTests
 		});
 		Host.RunFrames(1);
 		var food = Food(new Vector3(0f, 0f, 0.5f));
+		Singleton<GiguJojulja>.Instance.TrayItemParticleOffsetX = 10f;
 		tray.Open();
 		Vector3 up = new Vector3(0f, 0.5f, 0.65f), down = new Vector3(0f, 0.5f, 0.35f);
 		Drag(shaker.transform.position, 10, up, down, up, down);
 		Assert.Equal(4f, food.Instance.Peppery);
 		Assert.Equal(20, shaker.burstParticleSystem.particleCount);
 		Assert.Equal(Color.red, food.Instance.frontMaterial.GetColor("_SplatColor"));
+		Assert.True((shaker.particleSystem.transform.localRotation * Vector3.forward - Quaternion.Euler(10f, 0f, 0f) * Vector3.forward).magnitude < 0.01f); // the offset is added once
 		Assert.True(tray.IsClosed);
 	}
 
@@ -313,8 +315,12 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.Equal(-0.015f, top.PlateHolder.localPosition.z, 4); // the 4:3 shift is kept
 		Drag(new Vector3(2.4f, 0f, -1.5f), 10, new Vector3(2f, 0f, -1.5f));
 		Assert.InRange(top.PlateHolder.localPosition.z, 0.33f, 0.43f);
+		int opened = 0, closed = 0;
+		top.OnBottomSunbanOpen += () => opened++;
+		top.OnBottomSunbanClosed += () => closed++;
 		Tap(gui, topTab(1));
 		Assert.True(top.IsClosed);
+		Assert.True(opened == 0 && closed == 1); // closing by the tab tells the listeners so
 	}
 
 	[Fact]
@@ -363,7 +369,7 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.Equal(ribbonTex, togo.transform.GetChild(3).GetChild(0).GetChild(0).GetComponent<Renderer>().material.mainTexture);
 		Assert.True(Foods.curTogoBoxTexture == boxTex && Foods.curTogoBoxRibbonTexture == ribbonTex);
 		Drag(sticker.transform.position, 10, cake.transform.position);
-		Assert.NotNull(cake.GetComponentInChildren<DecoItem>());
+		Assert.True((cake.GetComponentInChildren<DecoItem>().transform.rotation * Vector3.back - Vector3.up).magnitude < 0.01f); // it lies on the surface
 		Drag(bag.transform.position, 10, new Vector3(2f, 0.3f, 1f));
 		Color32[] painted = cream.GetComponent<MeshFilter>().sharedMesh.colors32;
 		Assert.True(painted[0].Equals(new Color32(255, 0, 0, 255)) && painted[1].a == 0);
@@ -375,6 +381,14 @@ public class TraysHeartsAdsAndGradeTests
 		Host.RunSeconds(2f);
 		Color c = bowl.GetComponent<Renderer>().material.color;
 		Assert.True(c.r < 0.01f && c.b > 0.99f);
+		top.IsClosed = false;
+		Singleton<GiguJojulja>.Instance.TrayParallel = false;
+		Vector2 on = cam.WorldToScreenPoint(sauce.transform.position), off = cam.WorldToScreenPoint(new Vector3(3f, 0f, -1f));
+		Touch(on, TouchPhase.Began);
+		Touch(on, TouchPhase.Stationary, 10);
+		Touch(off, TouchPhase.Moved, 10);
+		Assert.True(top.IsClosed); // the sauce closes its own tray
+		Assert.Equal(9.5f, sauce.transform.position.y, 1); // on the camera plane: the trays are not parallel
 	}
 
 	[Fact]
@@ -418,14 +432,13 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.False(Data.ExFoodPossible(1) || hub.congratsAdUI.activeSelf);
 		Tap(gui, ad.hideCol);
 		Assert.False(hub.watchAdUI.activeSelf);
-		Assert.Equal(Vector3.zero, box.transform.localPosition);
-		box.transform.localPosition = new Vector3(0f, 0f, 1f);
+		Assert.Equal(new Vector3(0f, 0f, 1f), box.transform.localPosition); // back where it was placed
 		Tap(cam, box);
 		Host.AdResult = ShowResult.Finished;
 		Tap(gui, ad.getItCol);
 		Assert.True(Data.ExFoodPossible(1) && !Data.ExFoodPossible(2));
 		Assert.True(hub.congratsAdUI.activeSelf && !hub.watchAdUI.activeSelf);
-		Assert.Equal(Vector3.zero, box.transform.localPosition);
+		Assert.Equal(new Vector3(0f, 0f, 1f), box.transform.localPosition);
 	}
 
 	[Fact]
@@ -473,7 +486,7 @@ public class TraysHeartsAdsAndGradeTests
 			g.gradeANum = 2; g.gradeBNum = 3; g.gradeCNum = 4; g.gradeDNum = 5;
 			g.exitButton = g.gameObject.AddComponent<BoxCollider>();
 			g.gradeButton = Add<GradeButton>(new GameObject("button"), b => b.tm = b.gameObject.AddComponent<TextMesh>());
-			g.upgradeEffect = Add<UpgradeUI>(new GameObject("upgrade"), u => { u.backImg = new GameObject(); u.grade = u.gameObject.AddComponent<SpriteRenderer>(); }).gameObject;
+			g.upgradeEffect = Add<UpgradeUI>(new GameObject("upgrade"), u => { u.backImg = new GameObject(); u.grade = u.gameObject.AddComponent<SpriteRenderer>(); u.spriteC = new Sprite(); u.spriteD = new Sprite(); }).gameObject;
 			g.upgradeEffect.SetActive(false);
 		});
 		Func<string> texts = () => ui.gradeA.tm.text + " " + ui.gradeB.tm.text + " " + ui.gradeC.tm.text + " " + ui.gradeD.tm.text;
@@ -483,6 +496,8 @@ public class TraysHeartsAdsAndGradeTests
 		Assert.Equal("2/4", ui.gradeButton.tm.text);
 		ui.UpdateUI(5);
 		Assert.True(ui.upgradeEffect.activeSelf && ui.gradeD.icon.activeSelf);
+		var up = ui.upgradeEffect.GetComponent<UpgradeUI>();
+		Assert.Same(up.spriteD, up.grade.sprite); // the popup shows the tier just reached
 		Assert.Equal("2/2 3/3 4/4 3/5", texts());
 		ui.UpdateUI(4);
 		Assert.Equal(16, PlayerPrefs.GetInt("GradeNum"));

@@ -41,6 +41,8 @@ public class HomeButton : MonoBehaviour
 		{
 			Singleton<PicaJojulja>.Instance.OnAndroidBackPressed -= OnRelease;
 		}
+		if (Singleton<TouchSystem>.Instance != null)
+			Singleton<TouchSystem>.Instance.RemoveTouchDelegate(OnTouch);
 	}
 	
 	public void OnTouch(List<MTouch> touches)

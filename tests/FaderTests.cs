@@ -62,4 +62,17 @@ public class FaderTests
 			Assert.Null(Object.FindObjectOfType<GuiJojulja>());
 		}
 	}
+
+	[Fact]
+	public void Job5_ADestroyedHomeButtonLeavesTheTouchSystem()
+	{
+		Host.Reset();
+		var gui = ToolSwitchingAndRestaurantHudTests.Hub(SceneLoader.SceneList.Sikdang);
+		Host.RunSeconds(1f);
+		var handlers = (System.Collections.IList)typeof(TouchSystem).GetField("delegates", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(TouchSystem.Instance);
+		int count = handlers.Count;
+		Object.Destroy(gui.homeButton);
+		Host.RunFrames(1);
+		Assert.Equal(count - 1, handlers.Count);
+	}
 }

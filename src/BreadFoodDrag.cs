@@ -141,7 +141,7 @@ public class BreadFoodDrag : MonoBehaviour {
 			pinchTouch = touch;
 			pinchTouch.Used = true;
 			
-			touchToPinchBaseDistance = Vector2.Distance(firstPos, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance.GroundDepth));
+			touchToPinchBaseDistance = Vector2.Distance(firstPos, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance != null ? GiguJojulja.Instance.GroundDepth : 0f));
 		}
 
 		if (OnTouchPressed != null){

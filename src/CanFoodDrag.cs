@@ -91,7 +91,7 @@ public class CanFoodDrag : MonoBehaviour
             Vector3 oldPos = touch.ScreenPositionAtDepthOnPlane(0f);
             pinchTouch = touch;
             pinchTouch.Used = true;
-            touchToPinchBaseDistance = Vector2.Distance(oldPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+            touchToPinchBaseDistance = Vector2.Distance(oldPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
         }
         return;
     }
@@ -113,11 +113,11 @@ public class CanFoodDrag : MonoBehaviour
                 Vector3 temp = touch.ScreenPositionAtDepthOnPlane(0);
                 currentLiftOffset = 0;
             }
+            if (Singleton<GiguJojulja>.Instance == null)
+                return;
             if (isToolFoodDraging)
             {
                 Vector3 pos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
-                if (Singleton<GiguJojulja>.Instance == null)
-                    return;
 
                 Vector2 toolPos = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
                 Vector2 targetPos = Maegae2.NewY(pos);

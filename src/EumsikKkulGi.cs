@@ -159,7 +159,7 @@ public class EumsikKkulGi : MonoBehaviour
 			Vector3 vector3 = touch.ScreenPositionAtDepthOnPlane(0f);
 			pinchTouch = touch;
 			pinchTouch.Used = true;
-			touchToPinchBaseDistance = Vector2.Distance(vector3, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+			touchToPinchBaseDistance = Vector2.Distance(vector3, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
 		}
 		if (this.OnTouchPressed != null)
 		{

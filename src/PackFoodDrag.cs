@@ -163,8 +163,8 @@ public class PackFoodDrag : MonoBehaviour
             pinchTouch.Used = true;
 
             // Baseline on-screen distance between the touch projected at depth 0 and at ground
-            // depth.
-            touchToPinchBaseDistance = Vector2.Distance(screen, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance.GroundDepth));
+            // depth (0 without a tool).
+            touchToPinchBaseDistance = Vector2.Distance(screen, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance != null ? GiguJojulja.Instance.GroundDepth : 0f));
         }
     }
 
@@ -198,15 +198,15 @@ public class PackFoodDrag : MonoBehaviour
 
                 currentLiftOffset = 0;
             }
+			if (GiguJojulja.Instance == null) {
+				return;
+			}
             //Changing Position
             if(isToolFoodDraging == true)
             {
                 // Projects the touch onto the horizontal plane at the tool's height, plus 0.03
                 // above it.
                 Vector3 touchScreenPos = touch.ScreenPositionAtCPosOnPlaneY(GiguJojulja.Instance.tool.position) + new Vector3(0, 0.03f, 0);
-				if (GiguJojulja.Instance == null) {
-					return;
-				}
                 Vector2 giguScreenPos = GiguJojulja.Instance.tool.position.NewY();
                 Vector2 food2d = touchScreenPos.NewY();
                 Vector2 diff = food2d - giguScreenPos;

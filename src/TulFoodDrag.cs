@@ -109,7 +109,7 @@ public class TulFoodDrag : MonoBehaviour
             Vector3 a = touch.ScreenPositionAtDepthOnPlane(0f);
             this.pinchTouch = touch;
             this.pinchTouch.Used = true;
-            this.touchToPinchBaseDistance = Vector2.Distance(a, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance.GroundDepth));
+            this.touchToPinchBaseDistance = Vector2.Distance(a, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
         }
     }
 
@@ -129,13 +129,13 @@ public class TulFoodDrag : MonoBehaviour
                 Vector3 a = this.touch.ScreenPositionAtDepthOnPlane(0f);
                 this.currentLiftOffset = 0f;
             }
+            if (Singleton<GiguJojulja>.Instance == null)
+            {
+                return;
+            }
             if (isToolFoodDraging)
             {
                 Vector3 vector = this.touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
-                if (Singleton<GiguJojulja>.Instance == null)
-                {
-                    return;
-                }
                 Vector2 v = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
                 Vector2 vector2 = Maegae2.NewY(vector);
                 Vector2 vector3 = vector2 - v;

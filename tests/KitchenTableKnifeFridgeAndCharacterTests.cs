@@ -194,6 +194,11 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 		Assert.True(a == null);
 		Assert.Equal(new[] { b.Instance }, ej.tableFood);
 		Assert.Equal(new[] { b.Instance }, ej.activeFood);
+		Vector2 at = cam.WorldToScreenPoint(b.transform.position);
+		Finger(b.transform.position, Began);
+		Host.SetTouches(Host.Touch(0, at, Stationary), Host.Touch(1, at + Vector2.one, Began));	// a second finger on the held food
+		Host.RunFrames(1);
+		Host.SetTouches();
 	}
 
 	// The knife tool over the kitchen: its camera pose looks along +z at the cutting board.

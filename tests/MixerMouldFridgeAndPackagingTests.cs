@@ -330,6 +330,15 @@ public class MixerMouldFridgeAndPackagingTests
 		Assert.Equal(5, bowl.transform.childCount);
 		Host.RunSeconds(0.6f);
 		Assert.True(shaker == null);
+
+		var err = new System.IO.StringWriter();
+		Console.SetError(err);
+		UnityEngine.Object.Destroy(gigu.gameObject);	// a shaker held where no tool is
+		Touch(Screen(bowl), TouchPhase.Began);
+		Call("CreateTul", new EumsikGakChae(ej.tulPrint, 1, true), TouchSystem.FilterTouch(MTouchState.Press, t => true), Vector3.zero, Quaternion.identity, false, false, 13, null);
+		Touch(Screen(bowl), TouchPhase.Moved, 3);
+		Host.SetTouches();
+		Assert.Equal("", err.ToString());
 	}
 
 	[Fact]

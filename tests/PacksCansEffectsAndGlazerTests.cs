@@ -213,6 +213,10 @@ public class PacksCansEffectsAndGlazerTests
 		Assert.True(mixer.alertOn);
 		Assert.Contains(poured[1], food.tableFood);
 		Assert.Contains(poured[2], food.tableFood);
+		UnityEngine.Object.Destroy(GiguJojulja.Instance.gameObject);	// a pack dragged where no tool is
+		var held = Press(new Vector2(900, 500));
+		Call(food, "CreatePack", (EumsikGakChae)Call(food, "CreateFoodInstance", flourBp), held, Vector3.zero, Quaternion.identity, false, false, 10);
+		Drag(new Vector2(900, 500), Centre);
 		NoErrors();
 	}
 
@@ -248,6 +252,10 @@ public class PacksCansEffectsAndGlazerTests
 		Assert.All(holder.GetComponentsInChildren<EumsikMulchae>(), f => Assert.True(f.GetComponent<MeltingEumsik>() && f.gameObject.layer == 13));
 		Assert.Equal(20, food.tableFood.Count);
 		Assert.DoesNotContain(inst, food.tableFood);
+		UnityEngine.Object.Destroy(GiguJojulja.Instance.gameObject);	// a can dragged where no tool is
+		var held = Press(new Vector2(900, 500));
+		Call(food, "CreateCan", (EumsikGakChae)Call(food, "CreateFoodInstance", bp), held, Vector3.zero, Quaternion.identity, false, false, 10);
+		Drag(new Vector2(900, 500), Centre);
 		NoErrors();
 	}
 

@@ -117,9 +117,9 @@ public class MTouch
 
 	public Vector3 ScreenPositionAtDepthOnCameraPlane(float depth, Camera cam)
 	{
-		// The plane comes from the main camera's transform, while the ray is cast from cam.
-		Vector3 forward = TouchSystem.Instance.MainCamera.transform.forward;
-		Vector3 position = TouchSystem.Instance.MainCamera.transform.position;
+		// The plane faces cam, depth units along its forward axis, and the ray is cast from cam.
+		Vector3 forward = cam.transform.forward;
+		Vector3 position = cam.transform.position;
 		Plane plane = new Plane(forward, position + forward * depth);
 		Ray ray = cam.ScreenPointToRay(this.Position);
 		float distance;

@@ -207,6 +207,10 @@ public class TitleTouchCamerasAndSoundTests
 		Host.RunFrames(1);
 		Assert.Same(pressed[0], pressed[1]);
 		Assert.Equal(new[] { "0 False - 0 " + a + " " + a, "5 False - 0 " + b + " " + b }, seen);
+		// A helper given a camera other than the main one takes its plane from that camera.
+		TouchSystem.Instance.MainCamera = MainCamera(Vector3.zero);
+		var other = Obj("other", new Vector3(0f, 0f, -5f)).AddComponent<Camera>();
+		Assert.Equal(-4f, pressed[1].ScreenPositionAtDepthOnCameraPlane(1f, other).z, 3);
 	}
 
 	[Fact]

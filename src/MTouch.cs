@@ -139,8 +139,8 @@ public class MTouch
 
 	public Vector3 ScreenPositionAtDepthOnPlaneX(float depth, Camera cam)
 	{
-		// The normal is the camera's forward axis, and the plane passes through (depth,0,0).
-		Plane plane = new Plane(cam.transform.forward, new Vector3(depth, 0f, 0f));
+		// The world plane x = depth, as in the overload without a camera; the ray is cast from cam.
+		Plane plane = new Plane(new Vector3(1f, 0f, 0f), new Vector3(depth, 0f, 0f));
 		Ray ray = cam.ScreenPointToRay(this.Position);
 		float distance;
 		plane.Raycast(ray, out distance);

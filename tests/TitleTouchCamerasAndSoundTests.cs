@@ -211,6 +211,7 @@ public class TitleTouchCamerasAndSoundTests
 		TouchSystem.Instance.MainCamera = MainCamera(Vector3.zero);
 		var other = Obj("other", new Vector3(0f, 0f, -5f)).AddComponent<Camera>();
 		Assert.Equal(-4f, pressed[1].ScreenPositionAtDepthOnCameraPlane(1f, other).z, 3);
+		Assert.Equal(-0.5f, pressed[1].ScreenPositionAtDepthOnPlaneX(-0.5f, other).x, 3);
 	}
 
 	[Fact]

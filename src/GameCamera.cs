@@ -142,9 +142,10 @@ public class GameCamera : Singleton <GameCamera>
     /// </summary>
     public Vector2 ScreenToWorldPoint(Vector2 screenPos, Vector3 projectionPlane)
     {
-        // The ray distance is the plane's z minus (camera z − near plane): a camera at z −10 with
-        // near 0.3 and plane z 0 gives 9.7. Only x and y are returned.
-        float z = projectionPlane.z - (trans.position.z - cam.nearClipPlane);
+        // The ray starts on the near plane, so the ray distance is the plane's z minus (camera z
+        // + near plane): a camera at z −10 with near 0.3 and plane z 0 gives 9.7. Only x and y
+        // are returned.
+        float z = projectionPlane.z - (trans.position.z + cam.nearClipPlane);
 
         return cam.ScreenPointToRay(screenPos).GetPoint(z);
     }

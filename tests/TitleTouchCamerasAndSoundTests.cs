@@ -239,6 +239,8 @@ public class TitleTouchCamerasAndSoundTests
 		Assert.Equal(new Vector3(2f, 1f, -10f), cam.transform.position, (x, y) => (x - y).magnitude < 1e-3f);
 		Host.RunFrames(30);
 		Assert.Equal(new Vector3(0f, 1f, -10f), cam.transform.position, (x, y) => (x - y).magnitude < 1e-3f);
+		float want = cam.ScreenToWorldPoint(new Vector3(740f, 360f, 10f)).x;	// 100 pixels right of the centre, on the plane z = 0
+		Assert.InRange(gc.ScreenToWorldPoint(new Vector2(740f, 360f), Vector3.zero).x, want - 0.005f, want + 0.005f);
 	}
 
 	[Theory]

@@ -285,23 +285,23 @@ public class EumsikKkulGi : MonoBehaviour
 				{
 				case 1:
 					trans.position = Singleton<TopingDomaJojulja>.Instance.SlotA.transform.position + new Vector3(0f, 0.03f, 0f);
-					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					trans.SetParent(Singleton<TopingDomaJojulja>.Instance.SlotA.transform);
+					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					break;
 				case 2:
 					trans.position = Singleton<TopingDomaJojulja>.Instance.SlotB.transform.position + new Vector3(0f, 0.03f, 0f);
-					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					trans.SetParent(Singleton<TopingDomaJojulja>.Instance.SlotB.transform);
+					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					break;
 				case 3:
 					trans.position = Singleton<TopingDomaJojulja>.Instance.SlotC.transform.position + new Vector3(0f, 0.03f, 0f);
-					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					trans.SetParent(Singleton<TopingDomaJojulja>.Instance.SlotC.transform);
+					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					break;
 				case 4:
 					trans.position = Singleton<TopingDomaJojulja>.Instance.SlotD.transform.position + new Vector3(0f, 0.03f, 0f);
-					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					trans.SetParent(Singleton<TopingDomaJojulja>.Instance.SlotD.transform);
+					trans.localRotation = Quaternion.Euler(trans.GetComponent<EumsikMulchae>().Instance.OriginBlueprint.localReleaseRot);
 					break;
 				}
 			}

@@ -137,7 +137,7 @@ public class BreadFoodDrag : MonoBehaviour {
 			if (pinchTouch != null)
 				return;
 			
-			Vector3 firstPos = touch.ScreenPositionAtDepthOnPlane(0);
+			Vector3 firstPos = this.touch.ScreenPositionAtDepthOnPlane(0);
 			pinchTouch = touch;
 			pinchTouch.Used = true;
 			

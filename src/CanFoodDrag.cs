@@ -88,7 +88,7 @@ public class CanFoodDrag : MonoBehaviour
         }
         else if (pinchTouch == null)
         {
-            Vector3 oldPos = touch.ScreenPositionAtDepthOnPlane(0f);
+            Vector3 oldPos = this.touch.ScreenPositionAtDepthOnPlane(0f);
             pinchTouch = touch;
             pinchTouch.Used = true;
             touchToPinchBaseDistance = Vector2.Distance(oldPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));

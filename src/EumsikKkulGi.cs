@@ -156,7 +156,7 @@ public class EumsikKkulGi : MonoBehaviour
 			{
 				return;
 			}
-			Vector3 vector3 = touch.ScreenPositionAtDepthOnPlane(0f);
+			Vector3 vector3 = this.touch.ScreenPositionAtDepthOnPlane(0f);
 			pinchTouch = touch;
 			pinchTouch.Used = true;
 			touchToPinchBaseDistance = Vector2.Distance(vector3, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));

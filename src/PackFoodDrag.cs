@@ -157,13 +157,13 @@ public class PackFoodDrag : MonoBehaviour
                 return;
             }
 
-            Vector3 screen = touch.ScreenPositionAtDepthOnPlane(0);
+            Vector3 screen = this.touch.ScreenPositionAtDepthOnPlane(0);
 
             pinchTouch = touch;
             pinchTouch.Used = true;
 
-            // Baseline on-screen distance between the touch projected at depth 0 and at ground
-            // depth (0 without a tool).
+            // Baseline distance between the first finger projected at depth 0 and the second at
+            // ground depth (0 without a tool).
             touchToPinchBaseDistance = Vector2.Distance(screen, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance != null ? GiguJojulja.Instance.GroundDepth : 0f));
         }
     }

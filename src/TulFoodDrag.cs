@@ -106,7 +106,7 @@ public class TulFoodDrag : MonoBehaviour
             {
                 return;
             }
-            Vector3 a = touch.ScreenPositionAtDepthOnPlane(0f);
+            Vector3 a = this.touch.ScreenPositionAtDepthOnPlane(0f);
             this.pinchTouch = touch;
             this.pinchTouch.Used = true;
             this.touchToPinchBaseDistance = Vector2.Distance(a, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));

@@ -101,9 +101,9 @@ public class MTouchProxy : MonoBehaviour , TouchSystem.TouchProxy
 				}
 				break;
 			}
-			// Position is written after SubmitTouch, so listeners called during this frame's
-			// submission still see last frame's position. On a Began, they see the position this
-			// pooled object had at its previous use.
+			// Position is written after SubmitTouch, which only collects the touch: TouchSystem hands
+			// the list to its listeners after this Update returns, so they see this frame's
+			// position, on a Began too.
 			if (mTouch != null)
 			{
 				if (mTouch.Position != touch.position)

@@ -137,11 +137,11 @@ public class BreadFoodDrag : MonoBehaviour {
 			if (pinchTouch != null)
 				return;
 			
-			Vector3 firstPos = touch.ScreenPositionAtDepthOnPlane(0);
+			Vector3 firstPos = this.touch.ScreenPositionAtDepthOnPlane(0);
 			pinchTouch = touch;
 			pinchTouch.Used = true;
 			
-			touchToPinchBaseDistance = Vector2.Distance(firstPos, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance.GroundDepth));
+			touchToPinchBaseDistance = Vector2.Distance(firstPos, touch.ScreenPositionAtDepthOnPlane(GiguJojulja.Instance != null ? GiguJojulja.Instance.GroundDepth : 0f));
 		}
 
 		if (OnTouchPressed != null){

@@ -117,9 +117,9 @@ public class MTouch
 
 	public Vector3 ScreenPositionAtDepthOnCameraPlane(float depth, Camera cam)
 	{
-		// The plane comes from the main camera's transform, while the ray is cast from cam.
-		Vector3 forward = TouchSystem.Instance.MainCamera.transform.forward;
-		Vector3 position = TouchSystem.Instance.MainCamera.transform.position;
+		// The plane faces cam, depth units along its forward axis, and the ray is cast from cam.
+		Vector3 forward = cam.transform.forward;
+		Vector3 position = cam.transform.position;
 		Plane plane = new Plane(forward, position + forward * depth);
 		Ray ray = cam.ScreenPointToRay(this.Position);
 		float distance;
@@ -139,8 +139,8 @@ public class MTouch
 
 	public Vector3 ScreenPositionAtDepthOnPlaneX(float depth, Camera cam)
 	{
-		// The normal is the camera's forward axis, and the plane passes through (depth,0,0).
-		Plane plane = new Plane(cam.transform.forward, new Vector3(depth, 0f, 0f));
+		// The world plane x = depth, as in the overload without a camera; the ray is cast from cam.
+		Plane plane = new Plane(new Vector3(1f, 0f, 0f), new Vector3(depth, 0f, 0f));
 		Ray ray = cam.ScreenPointToRay(this.Position);
 		float distance;
 		plane.Raycast(ray, out distance);

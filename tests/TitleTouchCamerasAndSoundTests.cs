@@ -207,6 +207,11 @@ public class TitleTouchCamerasAndSoundTests
 		Host.RunFrames(1);
 		Assert.Same(pressed[0], pressed[1]);
 		Assert.Equal(new[] { "0 False - 0 " + a + " " + a, "5 False - 0 " + b + " " + b }, seen);
+		// A helper given a camera other than the main one takes its plane from that camera.
+		TouchSystem.Instance.MainCamera = MainCamera(Vector3.zero);
+		var other = Obj("other", new Vector3(0f, 0f, -5f)).AddComponent<Camera>();
+		Assert.Equal(-4f, pressed[1].ScreenPositionAtDepthOnCameraPlane(1f, other).z, 3);
+		Assert.Equal(-0.5f, pressed[1].ScreenPositionAtDepthOnPlaneX(-0.5f, other).x, 3);
 	}
 
 	[Fact]
@@ -234,6 +239,8 @@ public class TitleTouchCamerasAndSoundTests
 		Assert.Equal(new Vector3(2f, 1f, -10f), cam.transform.position, (x, y) => (x - y).magnitude < 1e-3f);
 		Host.RunFrames(30);
 		Assert.Equal(new Vector3(0f, 1f, -10f), cam.transform.position, (x, y) => (x - y).magnitude < 1e-3f);
+		float want = cam.ScreenToWorldPoint(new Vector3(740f, 360f, 10f)).x;	// 100 pixels right of the centre, on the plane z = 0
+		Assert.InRange(gc.ScreenToWorldPoint(new Vector2(740f, 360f), Vector3.zero).x, want - 0.005f, want + 0.005f);
 	}
 
 	[Theory]

@@ -133,11 +133,8 @@ public class GlazingController : Singleton<GlazingController>
 
             }
         } 
-        else
+        else if (slideTouch.State == MTouchState.Release)
         {
-            if (slideTouch.State != MTouchState.Release)
-                return;
-
             glazingLqdOn = false;
             Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<PicaSoriJungsim>.Instance.glazerGlazing, 2);
 
@@ -159,11 +156,8 @@ public class GlazingController : Singleton<GlazingController>
                 firstPrePos = joystickTouch.Position;
             }
             
-        } else
+        } else if (joystickTouch.State == MTouchState.Release)
         {
-            if (joystickTouch.State != MTouchState.Release)
-                return;
-
             joystickTouch = null;
         }
 
@@ -232,7 +226,7 @@ public class GlazingController : Singleton<GlazingController>
 
     void RotateCenterRotGeo()
     {
-        glTargetRotY = glCurRotY + 90f;
+        glTargetRotY = glTargetRotY + 90f;
     }
 
     float joyStickLen = 25f;

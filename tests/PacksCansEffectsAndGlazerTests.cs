@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -98,11 +99,12 @@ public class PacksCansEffectsAndGlazerTests
 		return caught;
 	}
 
-	static void Drag(Vector2 from, Vector2 to)
+	// Finger held.Length moves while the held fingers stay.
+	static void Drag(Vector2 from, Vector2 to, params Touch[] held)
 	{
 		for (int i = 1; i <= 20; i++)
 		{
-			Host.SetTouches(Host.Touch(0, Vector2.Lerp(from, to, i / 20f), TouchPhase.Moved));
+			Host.SetTouches(held.Append(Host.Touch(held.Length, Vector2.Lerp(from, to, i / 20f), TouchPhase.Moved)).ToArray());
 			Host.RunFrames(1);
 		}
 	}
@@ -338,12 +340,13 @@ public class PacksCansEffectsAndGlazerTests
 	}
 
 	// Presses the handle and drags the finger down the screen to height y.
-	static void Pull(Collider handle, float y)
+	static Touch Pull(Collider handle, float y, params Touch[] held)
 	{
 		Vector2 p = Camera.main.WorldToScreenPoint(handle.transform.position);
-		Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
+		Host.SetTouches(held.Append(Host.Touch(held.Length, p, TouchPhase.Began)).ToArray());
 		Host.RunFrames(1);
-		Drag(p, new Vector2(p.x, y));
+		Drag(p, new Vector2(p.x, y), held);
+		return Host.Touch(held.Length, new Vector2(p.x, y), TouchPhase.Stationary);
 	}
 
 	[Fact]
@@ -399,6 +402,16 @@ public class PacksCansEffectsAndGlazerTests
 		Assert.Equal(glaze.g, painted[12].g);
 		Assert.Equal(255, painted[0].g);
 		Assert.All(first.sharedMesh.colors32, c => Assert.Equal(255, c.g));
+
+		// Lever A turns it while a finger holds the slide, lever B while another holds lever A.
+		var slide = Pull(gl.glazingSlideCol, 300);
+		var leverA = Pull(gl.JoyStickCollider, 30, slide);
+		Pull(gl.JoyStickBCollider, 30, slide, leverA);
+		Host.SetTouches(Enumerable.Range(0, 3).Select(i => Host.Touch(i, Vector2.zero, TouchPhase.Ended)).ToArray());
+		Host.RunFrames(1);
+		Host.SetTouches();
+		Host.RunSeconds(2f);
+		Assert.Equal(0f, Mathf.DeltaAngle(0f, gl.glazingRotGeo.transform.localEulerAngles.y), 1);
 		NoErrors();
 	}
 }

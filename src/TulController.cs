@@ -74,6 +74,8 @@ public class TulController : Singleton<TulController>
 
     public bool isRotaing;
 
+    private bool isLeverPulled;
+
     public GameObject tulUpGroup;
 
     private float originUpGroupRotY;
@@ -147,8 +149,9 @@ public class TulController : Singleton<TulController>
             this.prePos = this.touch.Position;
         }
         this.Button.transform.localRotation = Quaternion.Euler(this.JjikgaeStickOriginRot.eulerAngles.x, this.JjikgaeStickOriginRot.eulerAngles.y, this.JjikgaeStickRot);
-        if (this.Button.transform.localRotation.eulerAngles.z < 34f)
+        if (this.Button.transform.localRotation.eulerAngles.z < 34f && !this.isLeverPulled)
         {
+            this.isLeverPulled = true;
             if (zubGiMixture.IsFilled())
             {
                 Singleton<GiguJojulja>.Instance.isBackAllowed = false;
@@ -158,6 +161,10 @@ public class TulController : Singleton<TulController>
             {
                 base.StartCoroutine("ZubEmpty");
             }
+        }
+        if (this.JjikgaeStickRot < 0f)
+        {
+            this.isLeverPulled = false;
         }
         switch (this.state)
         {

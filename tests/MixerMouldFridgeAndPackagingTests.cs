@@ -109,11 +109,11 @@ public class MixerMouldFridgeAndPackagingTests
 		Host.SetTouches();
 	}
 
-	static void Pull(GameObject g, float px)
+	static void Pull(GameObject g, float px, int frames = 5)
 	{
 		Vector2 p = Screen(g);
 		Touch(p, TouchPhase.Began);
-		Touch(p + new Vector2(0f, -px), TouchPhase.Moved, 5);
+		Touch(p + new Vector2(0f, -px), TouchPhase.Moved, frames);
 		Touch(p + new Vector2(0f, -px), TouchPhase.Ended);
 		Host.SetTouches();
 	}
@@ -256,14 +256,14 @@ public class MixerMouldFridgeAndPackagingTests
 		plate.AddTrayLiquid(batterColor); // the plate holds the batter
 		Host.RunFrames(2);
 
-		// The batter let go over the tool fills the jug; each pull pours the next cavity and drains the jug a quarter.
+		// The batter let go over the tool fills the jug; each pull, however long held, pours the next cavity and drains the jug a quarter.
 		FromTray(plate);
 		Host.RunSeconds(2f);
 		Assert.True(zub.IsFilled() && jug.GetComponent<Renderer>().enabled);
 		AssertColor(batterColor, jug.GetComponent<Renderer>().material.color, 0.01f);
 		for (int n = 0; n < 2; n++)
 		{
-			Pull(tc.Button, 250f);
+			Pull(tc.Button, 250f, 5 + 150 * n);
 			Host.RunSeconds(1.6f);
 		}
 		var cavities = tc.TulItemHolder.transform;

@@ -96,7 +96,7 @@ public class GlazingController : Singleton<GlazingController>
         JoyStickOriginRot = joyStick.transform.localRotation;
         JoyStickBOriginRot = joyStickB.transform.localRotation;
 
-        glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localRotation.y;
+        glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localRotation.eulerAngles.y;
         slideCurYPos = slideOriginYPos = glazingSlideGeo.transform.localPosition.y;
         glazingLqdOriginScale = glazingLqdObj.transform.localScale;
         glazingLqdObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetColor("_Color", curColor);
@@ -339,9 +339,9 @@ public class GlazingController : Singleton<GlazingController>
         glazingLoop = Singleton<SoriJojulja>.Instance.PlayLoop(Singleton<PicaSoriJungsim>.Instance.glazerGlazingLoop, glazingLoop, glazingLqdOn ? 0.5f : 0f);
 
         glCurRotY = Mathf.Lerp(glCurRotY, glTargetRotY, Time.deltaTime * 5f);
-        glazingRotGeo.transform.localRotation = Quaternion.Euler(glazingRotGeo.transform.localRotation.x, 
+        glazingRotGeo.transform.localRotation = Quaternion.Euler(glazingRotGeo.transform.localRotation.eulerAngles.x, 
                                                                  glCurRotY, 
-                                                                 glazingRotGeo.transform.localRotation.z);
+                                                                 glazingRotGeo.transform.localRotation.eulerAngles.z);
         if(!isCamPosA)
         {
             if (Singleton<GameCamera>.Instance != null)

@@ -372,6 +372,7 @@ public class PacksCansEffectsAndGlazerTests
 		wave.res = 10f;
 		wave.MaxWaveHeight = 0.002f;
 		gl.glazingRotGeo = Go("carousel", new Vector3(0, 0, 0.1f));
+		gl.glazingRotGeo.transform.rotation = Quaternion.Euler(0, 0, 5); // a carousel model with a tilt
 		MeshFilter first = Donut(gl.glazingRotGeo.transform, Vector3.zero), second = Donut(gl.glazingRotGeo.transform, new Vector3(0, 0, 0.2f));
 		gl.rayPointB = Go("rayB", new Vector3(0, -0.03f, 0)).transform;
 		gl.glazingRayPointList = new List<Transform> { Go("ray", new Vector3(0, 0.1f, 0)).transform };
@@ -386,6 +387,7 @@ public class PacksCansEffectsAndGlazerTests
 			Host.RunSeconds(2f);
 		}
 		Assert.Equal(180f, gl.glazingRotGeo.transform.localEulerAngles.y, 1);
+		Assert.Equal(5f, gl.glazingRotGeo.transform.localEulerAngles.z, 1);
 
 		Vector3[] still = columnMesh.vertices;
 		Pull(gl.glazingSlideCol, 0);

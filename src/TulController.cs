@@ -97,7 +97,7 @@ public class TulController : Singleton<TulController>
         this.JjikgaeStickOriginRot = this.Button.transform.localRotation;
         this.JjikgaeStickRot = this.Button.transform.localRotation.eulerAngles.x;
         this.JjikgaeStickTargetRot = -20f;
-        this.originUpGroupRotY = this.tulUpGroup.transform.localRotation.y;
+        this.originUpGroupRotY = this.tulUpGroup.transform.localRotation.eulerAngles.y;
         this.targetUpGroupRotY = this.originUpGroupRotY;
         this.curUpGroupRotY = this.originUpGroupRotY;
         if (Singleton<GiguLoader>.Instance.autoFoodImport != -1)

@@ -246,6 +246,7 @@ public class ParticleEffect : MonoBehaviour
 		
 		foreach (ParticleSystem part in parts)
 		{
+			part.startColor = color;
 			part.Play ();
 		}
 		

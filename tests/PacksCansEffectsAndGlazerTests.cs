@@ -280,6 +280,9 @@ public class PacksCansEffectsAndGlazerTests
 		Assert.Equal(new Vector3(1, 2, 3), cut.transform.position);
 		Assert.True(cut.isPlaying);
 		Assert.Equal(red, cut.startColor);
+		hub.FireEffect(ref hub.domaCutparticle, Vector3.zero, Quaternion.identity, Color.blue);
+		Host.RunFrames(2);
+		Assert.Equal(Color.blue, cut.startColor);
 
 		var at = new Vector3(0, 1, 0);
 		hub.FireEffect(ref hub.OvenFoodSmoke, at, 8);

@@ -108,12 +108,8 @@ public class PackageJojulja : Singleton<PackageJojulja>
                 }
                 this.firstPrePos = this.joystickTouch.Position;
             }
-        } else
+        } else if (this.joystickTouch.State == MTouchState.Release)
         {
-            if (this.joystickTouch.State != MTouchState.Release)
-            {
-                return;
-            }
             this.joystickTouch = null;
         }
 
@@ -128,12 +124,8 @@ public class PackageJojulja : Singleton<PackageJojulja>
                 RailMoveUp();
             }
         }
-        else
+        else if (this.touch.State == MTouchState.Release)
         {
-            if (this.touch.State != MTouchState.Release)
-            {
-                return;
-            }
             isButtonPshd = false;
             this.touch = null;
         }
@@ -256,6 +248,10 @@ public class PackageJojulja : Singleton<PackageJojulja>
             else if (curIdx == 2)
             {
                 SlotC.GetChild(0).transform.localRotation = Quaternion.Euler(CookingTime * 400, 90, 90);
+            }
+            else if (curIdx == 3)
+            {
+                SlotD.GetChild(0).transform.localRotation = Quaternion.Euler(CookingTime * 400, 90, 90);
             }
 
             smallRotator.transform.Rotate(0, 10, 0);

@@ -96,7 +96,7 @@ public class GlazingController : Singleton<GlazingController>
         JoyStickOriginRot = joyStick.transform.localRotation;
         JoyStickBOriginRot = joyStickB.transform.localRotation;
 
-        glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localRotation.y;
+        glOriginRotY = glCurRotY = glTargetRotY = glazingRotGeo.transform.localRotation.eulerAngles.y;
         slideCurYPos = slideOriginYPos = glazingSlideGeo.transform.localPosition.y;
         glazingLqdOriginScale = glazingLqdObj.transform.localScale;
         glazingLqdObj.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetColor("_Color", curColor);
@@ -133,11 +133,8 @@ public class GlazingController : Singleton<GlazingController>
 
             }
         } 
-        else
+        else if (slideTouch.State == MTouchState.Release)
         {
-            if (slideTouch.State != MTouchState.Release)
-                return;
-
             glazingLqdOn = false;
             Singleton<SoriJojulja>.Instance.PlayEffect(Singleton<PicaSoriJungsim>.Instance.glazerGlazing, 2);
 
@@ -159,11 +156,8 @@ public class GlazingController : Singleton<GlazingController>
                 firstPrePos = joystickTouch.Position;
             }
             
-        } else
+        } else if (joystickTouch.State == MTouchState.Release)
         {
-            if (joystickTouch.State != MTouchState.Release)
-                return;
-
             joystickTouch = null;
         }
 
@@ -232,7 +226,7 @@ public class GlazingController : Singleton<GlazingController>
 
     void RotateCenterRotGeo()
     {
-        glTargetRotY = glCurRotY + 90f;
+        glTargetRotY = glTargetRotY + 90f;
     }
 
     float joyStickLen = 25f;
@@ -345,9 +339,9 @@ public class GlazingController : Singleton<GlazingController>
         glazingLoop = Singleton<SoriJojulja>.Instance.PlayLoop(Singleton<PicaSoriJungsim>.Instance.glazerGlazingLoop, glazingLoop, glazingLqdOn ? 0.5f : 0f);
 
         glCurRotY = Mathf.Lerp(glCurRotY, glTargetRotY, Time.deltaTime * 5f);
-        glazingRotGeo.transform.localRotation = Quaternion.Euler(glazingRotGeo.transform.localRotation.x, 
+        glazingRotGeo.transform.localRotation = Quaternion.Euler(glazingRotGeo.transform.localRotation.eulerAngles.x, 
                                                                  glCurRotY, 
-                                                                 glazingRotGeo.transform.localRotation.z);
+                                                                 glazingRotGeo.transform.localRotation.eulerAngles.z);
         if(!isCamPosA)
         {
             if (Singleton<GameCamera>.Instance != null)

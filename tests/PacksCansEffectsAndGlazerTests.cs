@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -98,11 +99,12 @@ public class PacksCansEffectsAndGlazerTests
 		return caught;
 	}
 
-	static void Drag(Vector2 from, Vector2 to)
+	// Finger held.Length moves while the held fingers stay.
+	static void Drag(Vector2 from, Vector2 to, params Touch[] held)
 	{
 		for (int i = 1; i <= 20; i++)
 		{
-			Host.SetTouches(Host.Touch(0, Vector2.Lerp(from, to, i / 20f), TouchPhase.Moved));
+			Host.SetTouches(held.Append(Host.Touch(held.Length, Vector2.Lerp(from, to, i / 20f), TouchPhase.Moved)).ToArray());
 			Host.RunFrames(1);
 		}
 	}
@@ -286,6 +288,9 @@ public class PacksCansEffectsAndGlazerTests
 		Assert.Equal(new Vector3(1, 2, 3), cut.transform.position);
 		Assert.True(cut.isPlaying);
 		Assert.Equal(red, cut.startColor);
+		hub.FireEffect(ref hub.domaCutparticle, Vector3.zero, Quaternion.identity, Color.blue);
+		Host.RunFrames(2);
+		Assert.Equal(Color.blue, cut.startColor);
 
 		var at = new Vector3(0, 1, 0);
 		hub.FireEffect(ref hub.OvenFoodSmoke, at, 8);
@@ -346,12 +351,13 @@ public class PacksCansEffectsAndGlazerTests
 	}
 
 	// Presses the handle and drags the finger down the screen to height y.
-	static void Pull(Collider handle, float y)
+	static Touch Pull(Collider handle, float y, params Touch[] held)
 	{
 		Vector2 p = Camera.main.WorldToScreenPoint(handle.transform.position);
-		Host.SetTouches(Host.Touch(0, p, TouchPhase.Began));
+		Host.SetTouches(held.Append(Host.Touch(held.Length, p, TouchPhase.Began)).ToArray());
 		Host.RunFrames(1);
-		Drag(p, new Vector2(p.x, y));
+		Drag(p, new Vector2(p.x, y), held);
+		return Host.Touch(held.Length, new Vector2(p.x, y), TouchPhase.Stationary);
 	}
 
 	[Fact]
@@ -377,6 +383,7 @@ public class PacksCansEffectsAndGlazerTests
 		wave.res = 10f;
 		wave.MaxWaveHeight = 0.002f;
 		gl.glazingRotGeo = Go("carousel", new Vector3(0, 0, 0.1f));
+		gl.glazingRotGeo.transform.rotation = Quaternion.Euler(0, 0, 5); // a carousel model with a tilt
 		MeshFilter first = Donut(gl.glazingRotGeo.transform, Vector3.zero), second = Donut(gl.glazingRotGeo.transform, new Vector3(0, 0, 0.2f));
 		gl.rayPointB = Go("rayB", new Vector3(0, -0.03f, 0)).transform;
 		gl.glazingRayPointList = new List<Transform> { Go("ray", new Vector3(0, 0.1f, 0)).transform };
@@ -391,6 +398,7 @@ public class PacksCansEffectsAndGlazerTests
 			Host.RunSeconds(2f);
 		}
 		Assert.Equal(180f, gl.glazingRotGeo.transform.localEulerAngles.y, 1);
+		Assert.Equal(5f, gl.glazingRotGeo.transform.localEulerAngles.z, 1);
 
 		Vector3[] still = columnMesh.vertices;
 		Pull(gl.glazingSlideCol, 0);
@@ -407,6 +415,16 @@ public class PacksCansEffectsAndGlazerTests
 		Assert.Equal(glaze.g, painted[12].g);
 		Assert.Equal(255, painted[0].g);
 		Assert.All(first.sharedMesh.colors32, c => Assert.Equal(255, c.g));
+
+		// Lever A turns it while a finger holds the slide, lever B while another holds lever A.
+		var slide = Pull(gl.glazingSlideCol, 300);
+		var leverA = Pull(gl.JoyStickCollider, 30, slide);
+		Pull(gl.JoyStickBCollider, 30, slide, leverA);
+		Host.SetTouches(Enumerable.Range(0, 3).Select(i => Host.Touch(i, Vector2.zero, TouchPhase.Ended)).ToArray());
+		Host.RunFrames(1);
+		Host.SetTouches();
+		Host.RunSeconds(2f);
+		Assert.Equal(0f, Mathf.DeltaAngle(0f, gl.glazingRotGeo.transform.localEulerAngles.y), 1);
 		NoErrors();
 	}
 }

@@ -17,7 +17,7 @@ public class FaderTests
 	}
 
 	[Fact]
-	public void Job5_FadeToWhiteLerpsOverLerpTimeAndFiresOnce()
+	public void FadeToWhiteLerpsOverLerpTimeAndFiresOnce()
 	{
 		Host.Reset();
 		var fader = MakeFader(1f);
@@ -36,7 +36,7 @@ public class FaderTests
 	}
 
 	[Fact]
-	public void Job5_FadeToBlackEndsBlack()
+	public void FadeToBlackEndsBlack()
 	{
 		Host.Reset();
 		var fader = MakeFader(0.5f);
@@ -46,7 +46,7 @@ public class FaderTests
 	}
 
 	[Fact]
-	public void Job5_BackKeyAndHomeButtonSaveLastTimeFadeAndLoadDoip()
+	public void BackKeyAndHomeButtonSaveLastTimeFadeAndLoadDoip()
 	{
 		foreach (bool key in new[] { true, false })
 		{
@@ -74,7 +74,7 @@ public class FaderTests
 	}
 
 	[Fact]
-	public void Job5_ADestroyedHomeButtonLeavesTheTouchSystem()
+	public void ADestroyedHomeButtonLeavesTheTouchSystem()
 	{
 		Host.Reset();
 		var gui = ToolSwitchingAndRestaurantHudTests.Hub(SceneLoader.SceneList.Sikdang);

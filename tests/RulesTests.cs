@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using Xunit;
 
-// Rules the jobs rest on: the knife's mesh cutting, the character's food scoring, and the starving greeting's clock.
+// Rules the game rests on: the knife's mesh cutting, the character's food scoring, and the starving greeting's clock.
 public class RulesTests
 {
 	static Mesh Cube(float h)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4: title screen, touch input, cameras and screen, sound.
+// Title screen, touch input, cameras and screen, sound.
 public class TitleTouchCamerasAndSoundTests
 {
 	static GameObject Obj(string name, Vector3 pos, Transform parent = null, bool button = false)
@@ -37,7 +37,7 @@ public class TitleTouchCamerasAndSoundTests
 	}
 
 	[Fact]
-	public void Job01_TitleScreenStartsTheGameAfterThePromoIsClosed()
+	public void TitleScreenStartsTheGameAfterThePromoIsClosed()
 	{
 		Host.Reset();
 		GameObject start = null, promo = null, promoExit = null, rateUs = null, sound = null;
@@ -145,7 +145,7 @@ public class TitleTouchCamerasAndSoundTests
 	}
 
 	[Fact]
-	public void Job02_TouchesReachDelegatesInPriorityOrder()
+	public void TouchesReachDelegatesInPriorityOrder()
 	{
 		Host.Reset();
 		new GameObject("touch").AddComponent<TouchSystem>();
@@ -175,7 +175,7 @@ public class TitleTouchCamerasAndSoundTests
 	}
 
 	[Fact]
-	public void Job02_PooledTouchIsResetWhenANewFingerBegins()
+	public void PooledTouchIsResetWhenANewFingerBegins()
 	{
 		Host.Reset();
 		new GameObject("touch").AddComponent<TouchSystem>();
@@ -215,7 +215,7 @@ public class TitleTouchCamerasAndSoundTests
 	}
 
 	[Fact]
-	public void Job03_GameCameraEasesAndBecomesTheTouchCamera()
+	public void GameCameraEasesAndBecomesTheTouchCamera()
 	{
 		Host.Reset();
 		new GameObject("touch").AddComponent<TouchSystem>();
@@ -246,7 +246,7 @@ public class TitleTouchCamerasAndSoundTests
 	[Theory]
 	[InlineData(1920, 1080, 0.03125f, 0f)]
 	[InlineData(1024, 768, 0f, 0.1f)]
-	public void Job03_FixCamResFitsCamerasToFiveByThree(int w, int h, float barX, float barY)
+	public void FixCamResFitsCamerasToFiveByThree(int w, int h, float barX, float barY)
 	{
 		Host.Reset();
 		Host.SetScreen(w, h);
@@ -271,7 +271,7 @@ public class TitleTouchCamerasAndSoundTests
 	}
 
 	[Fact]
-	public void Job04_EffectsPlayOnceAndLoopsUntilStopped()
+	public void EffectsPlayOnceAndLoopsUntilStopped()
 	{
 		Host.Reset();
 		var go = new GameObject("sound");

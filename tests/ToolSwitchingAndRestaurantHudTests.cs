@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6 and 33 (job 5 is in FaderTests): tool switching and the GUI hub, leaving a tool, restaurant HUD.
+// Tool switching and the GUI hub, leaving a tool, restaurant HUD (the fader, back key and home button are in FaderTests).
 public class ToolSwitchingAndRestaurantHudTests
 {
 	static readonly Vector3 KitchenDef = new Vector3(0f, 1f, -4f), KitchenAd = new Vector3(0f, 1.2f, -4.5f);
@@ -136,7 +136,7 @@ public class ToolSwitchingAndRestaurantHudTests
 	static bool[] Active(params GameObject[] gos) { var a = new bool[gos.Length]; for (int i = 0; i < a.Length; i++) a[i] = gos[i].activeSelf; return a; }
 
 	[Fact]
-	public void Job06_ToolSwitchingLoadsToolsMovesCameraAndShowsToolButtons()
+	public void ToolSwitchingLoadsToolsMovesCameraAndShowsToolButtons()
 	{
 		Host.Reset();
 		var gui = Hub(SceneLoader.SceneList.JuBang);
@@ -208,7 +208,7 @@ public class ToolSwitchingAndRestaurantHudTests
 	}
 
 	[Fact]
-	public void Job33_RestaurantButtonsPerSceneAndBannerBarSwallowsTouches()
+	public void RestaurantButtonsPerSceneAndBannerBarSwallowsTouches()
 	{
 		Host.Reset();
 		var gui = Hub(SceneLoader.SceneList.JuBang);

@@ -34,9 +34,9 @@ public class FadingJojulja : MonoBehaviour
 		fadeMaterials = new Material[FadeTransforms.Length];
 		for (int i = 0; i < FadeTransforms.Length; i++)
 		{
-			Transform transform = FadeTransforms[i];
-			fadeMaterials[i] = new Material(transform.GetComponent<Renderer>().material.shader);
-			fadeMaterials[i] = transform.GetComponent<Renderer>().material;
+			Transform fadeTransform = FadeTransforms[i];
+			fadeMaterials[i] = new Material(fadeTransform.GetComponent<Renderer>().material.shader);
+			fadeMaterials[i] = fadeTransform.GetComponent<Renderer>().material;
 		}
 		clearBlack = Color.black;
 		clearBlack.a = 0f;
@@ -59,8 +59,7 @@ public class FadingJojulja : MonoBehaviour
 
 	private void SetColor(Color color)
 	{
-		Material[] array = fadeMaterials;
-		foreach (Material material in array)
+		foreach (Material material in fadeMaterials)
 		{
 			material.color = color;
 		}
@@ -89,7 +88,7 @@ public class FadingJojulja : MonoBehaviour
 	private IEnumerator FadeRoutine(Color startColor, Color endColor, FadeQuadDelegate endDelegate)
 	{
 		float currentLerpValue = 0f;
-		while ((double)currentLerpValue < 1.0)
+		while (currentLerpValue < 1f)
 		{
 			fadeing = true;
 			currentLerpValue += 1f / LerpTime * Time.deltaTime;

@@ -40,11 +40,9 @@ public class MTouchProxy : MonoBehaviour , TouchSystem.TouchProxy
 	public bool Update()
 	{
 		bool result = false;
-		int num = 0;
-		List<MTouch> list = null;
+		List<MTouch> released = null;
 		foreach (Touch touch in Input.touches)
 		{
-			num++;
 			MTouch mTouch = null;
 			switch (touch.phase)
 			{
@@ -92,11 +90,11 @@ public class MTouchProxy : MonoBehaviour , TouchSystem.TouchProxy
 					// Ended touches are pushed back into the pool only after the loop. This stops
 					// a Began in the same frame from popping an object that listeners just
 					// received as Release.
-					if (list == null)
+					if (released == null)
 					{
-						list = new List<MTouch>();
+						released = new List<MTouch>();
 					}
-					list.Add(mTouch);
+					released.Add(mTouch);
 					result = true;
 				}
 				break;
@@ -113,9 +111,9 @@ public class MTouchProxy : MonoBehaviour , TouchSystem.TouchProxy
 				mTouch.Position = touch.position;
 			}
 		}
-		if (list != null)
+		if (released != null)
 		{
-			foreach (MTouch item in list)
+			foreach (MTouch item in released)
 			{
 				this.touchPool.Push(item);
 			}

@@ -141,7 +141,6 @@ public class Scene__SeonTak : MonoBehaviour
     void Update()
     {
         trayTime += Time.deltaTime;
-        float temp = (Mathf.Abs(Mathf.Sin(trayTime * 2)) * 0.5f);
 
         // 백버튼 누르기
 

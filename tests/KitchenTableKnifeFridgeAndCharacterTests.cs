@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 using static SceneLoader.SceneList;
 using static UnityEngine.TouchPhase;
 
-// Jobs 7-10 and 27: table food, knife, fridge, character feeding, a kitchen plate's liquid drunk in the restaurant.
+// Table food, knife, fridge, character feeding, a kitchen plate's liquid drunk in the restaurant.
 // The view camera looks along -x (screen right is +z): table food lies in the plane x = -1.2, the fridge shelves at x = -0.95.
 public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 {
@@ -20,7 +20,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 	static readonly Quaternion side = Quaternion.Euler(0f, -90f, 0f);
 	static readonly Vector3 mouth = V(-1.25, 0.62, 0);
 
-	// The stand-in logs what a frame throws; a job's path must throw nothing.
+	// The stand-in logs what a frame throws; a test's path must throw nothing.
 	public void Dispose()
 	{
 		Console.SetError(stderr);
@@ -178,7 +178,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 	}
 
 	[Fact]
-	public void Job07_TableFoodIsPickedCarriedDroppedAndRemoved()
+	public void TableFoodIsPickedCarriedDroppedAndRemoved()
 	{
 		World(JuBang);
 		EumsikMulchae a = Spawn(V(-1.2, 0.45, -0.2), side), b = Spawn(V(-1.2, 0.45, -0.32), side);
@@ -233,7 +233,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 	}
 
 	[Fact]
-	public void Job08_KnifeSwipeSplitsTheFoodAlongTheStroke()
+	public void KnifeSwipeSplitsTheFoodAlongTheStroke()
 	{
 		World(JuBang);
 		Knife();
@@ -313,7 +313,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 	}
 
 	[Fact]
-	public void Job09_FridgeOpensAndItsFoodGoesToTheTable()
+	public void FridgeOpensAndItsFoodGoesToTheTable()
 	{
 		World(JuBang);
 		NangJangJojulja fridge = Fridge(out NangjangEumsikSpawner[] slots);
@@ -359,7 +359,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 	}
 
 	[Fact]
-	public void Job10_CharacterEatsFoodAndReactsToHowItIsCooked()
+	public void CharacterEatsFoodAndReactsToHowItIsCooked()
 	{
 		World(Sikdang);
 		EumsikMulchae done = Spawn(V(-1.2, 0.45, -0.2), side), hot = Spawn(V(-1.2, 0.45, -0.3), side);
@@ -382,7 +382,7 @@ public class KitchenTableKnifeFridgeAndCharacterTests : IDisposable
 	}
 
 	[Fact]
-	public void Job27_APlateLiquidLongPressedBecomesTheRestaurantLiquidAndIsDrunk()
+	public void APlateLiquidLongPressedBecomesTheRestaurantLiquidAndIsDrunk()
 	{
 		World(Sikdang);
 		var view = Object.FindObjectOfType<JuingongViewJojulja>();

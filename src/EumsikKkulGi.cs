@@ -93,8 +93,7 @@ public class EumsikKkulGi : MonoBehaviour
 		DepthToCamera = (trans.position - Singleton<GameCamera>.Instance.transform.position).magnitude;
 		if (Singleton<GiguJojulja>.Instance != null)
 		{
-			float groundDepth = Singleton<GiguJojulja>.Instance.GroundDepth;
-			DepthToCamera = groundDepth;
+			DepthToCamera = Singleton<GiguJojulja>.Instance.GroundDepth;
 		}
 		if (Singleton<SceneLoader>.Instance.currentScene == SceneLoader.SceneList.Sikdang)
 		{
@@ -139,8 +138,8 @@ public class EumsikKkulGi : MonoBehaviour
 			touch.Used = true;
 			touch.UserData = GetComponent<EumsikMulchae>();
 			firstTouchPos = touch.ScreenPositionAtDepthOnPlane(0f);
-			Vector3 vector = (Vector3)eumsikGakChae.GetColliderPos();
-			Vector3 vector2 = Maegae3.New(firstTouchPos, vector.z);
+			Vector3 colliderPos = (Vector3)eumsikGakChae.GetColliderPos();
+			Vector3 touchAtFoodDepth = Maegae3.New(firstTouchPos, colliderPos.z);
 			foodGo.FindFoodInstanceForCollider(collider);
 			if (rb != null)
 			{
@@ -156,10 +155,10 @@ public class EumsikKkulGi : MonoBehaviour
 			{
 				return;
 			}
-			Vector3 vector3 = this.touch.ScreenPositionAtDepthOnPlane(0f);
+			Vector3 firstFingerPos = this.touch.ScreenPositionAtDepthOnPlane(0f);
 			pinchTouch = touch;
 			pinchTouch.Used = true;
-			touchToPinchBaseDistance = Vector2.Distance(vector3, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
+			touchToPinchBaseDistance = Vector2.Distance(firstFingerPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
 		}
 		if (this.OnTouchPressed != null)
 		{
@@ -182,24 +181,24 @@ public class EumsikKkulGi : MonoBehaviour
 		{
 			return;
 		}
-		float num = timeSinceTouch;
+		float prevTimeSinceTouch = timeSinceTouch;
 		timeSinceTouch += Time.deltaTime;
-		if (num <= EumsikJojulja.LiftingDelay && timeSinceTouch >= EumsikJojulja.LiftingDelay)
+		if (prevTimeSinceTouch <= EumsikJojulja.LiftingDelay && timeSinceTouch >= EumsikJojulja.LiftingDelay)
 		{
 			Vector3 position = touch.ScreenPositionAtDepthOnPlane(0f);
 			currentLiftOffset = 0f;
 			firstTouchFoodInstance = foodGo.GetFoodInstanceByPosition(position);
 			foodGo.SelectPop();
 		}
-		Vector3 vector = touch.ScreenPositionAtDepthOnCameraPlane(DepthToCamera, Singleton<SunbanCamera>.Instance.getCam()) + foodGo.Instance.rootAABBCenter;
+		Vector3 dragTarget = touch.ScreenPositionAtDepthOnCameraPlane(DepthToCamera, Singleton<SunbanCamera>.Instance.getCam()) + foodGo.Instance.rootAABBCenter;
 		if (isToolFoodDraging)
 		{
-			vector = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0f, 0f);
+			dragTarget = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position);
 		}
 		if (Singleton<GiguJojulja>.Instance == null)
 		{
-			curDragPos = Vector3.Lerp(curDragPos, vector, Time.deltaTime * 20f);
-			if ((double)curDragPos.y < 0.25)
+			curDragPos = Vector3.Lerp(curDragPos, dragTarget, Time.deltaTime * 20f);
+			if (curDragPos.y < 0.25f)
 			{
 				curDragPos.y = 0.25f;
 			}
@@ -213,19 +212,19 @@ public class EumsikKkulGi : MonoBehaviour
 			}
 			return;
 		}
-		Vector2 vector2 = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
-		Vector2 vector3 = Maegae2.NewY(vector);
-		Vector2 v = vector3 - vector2;
+		Vector2 toolPos = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
+		Vector2 target = Maegae2.NewY(dragTarget);
+		Vector2 v = target - toolPos;
 		float toolRadius = Singleton<GiguJojulja>.Instance.toolRadius;
 		float magnitude = v.magnitude;
-		float num2 = toolRadius * 0.5f;
-		if (magnitude > num2)
+		float inRadius = toolRadius * 0.5f;
+		if (magnitude > inRadius)
 		{
-			Vector2 vector4 = v / magnitude * (magnitude - num2);
-			vector3 -= vector4;
-			vector = new Vector3(vector3.x, vector.y, vector3.y);
+			Vector2 overshoot = v / magnitude * (magnitude - inRadius);
+			target -= overshoot;
+			dragTarget = new Vector3(target.x, dragTarget.y, target.y);
 		}
-		curDragPos = Vector3.Lerp(curDragPos, vector, Time.deltaTime * 20f);
+		curDragPos = Vector3.Lerp(curDragPos, dragTarget, Time.deltaTime * 20f);
 		if ((longPressStackPos - curDragPos).magnitude < 0.005f && !longPressing && !Singleton<SunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out var _, 1000f))
 		{
 			longPressTime += Time.deltaTime;

@@ -213,13 +213,11 @@ public class EumsikMulchae : MonoBehaviour
 		}
 		if (floating)
 		{
-			Vector3 position = Vector3.Lerp(floatPos, floatPosTarget, Time.deltaTime * 100f);
-			trans.position = position;
+			trans.position = Vector3.Lerp(floatPos, floatPosTarget, Time.deltaTime * 100f);
 		}
 		else
 		{
-			Vector3 position2 = Vector3.Lerp(floatPos, drag.curDragPos, Time.deltaTime * 100f);
-			trans.position = position2;
+			trans.position = Vector3.Lerp(floatPos, drag.curDragPos, Time.deltaTime * 100f);
 		}
 	}
 

@@ -108,21 +108,21 @@ public class LiquidDrag : MonoBehaviour
 		{
 			return;
 		}
-		Vector3 vector = touch.ScreenPositionAtDepthOnCameraPlane(DepthToCamera, Singleton<SunbanCamera>.Instance.getCam()) + foodGo.Instance.rootAABBCenter;
+		Vector3 dragTarget = touch.ScreenPositionAtDepthOnCameraPlane(DepthToCamera, Singleton<SunbanCamera>.Instance.getCam()) + foodGo.Instance.rootAABBCenter;
 		if (Singleton<GiguJojulja>.Instance != null)
 		{
 			Vector2 toolPos = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
-			Vector2 target = Maegae2.NewY(vector);
+			Vector2 target = Maegae2.NewY(dragTarget);
 			Vector2 v = target - toolPos;
 			float magnitude = v.magnitude;
 			float inRadius = Singleton<GiguJojulja>.Instance.toolRadius * 0.5f;
 			if (magnitude > inRadius)
 			{
 				target -= v / magnitude * (magnitude - inRadius);
-				vector = new Vector3(target.x, vector.y, target.y);
+				dragTarget = new Vector3(target.x, dragTarget.y, target.y);
 			}
 		}
-		curDragPos = Vector3.Lerp(curDragPos, vector, Time.deltaTime * 20f);
+		curDragPos = Vector3.Lerp(curDragPos, dragTarget, Time.deltaTime * 20f);
 		trans.position = curDragPos;
 	}
 }

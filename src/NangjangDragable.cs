@@ -127,14 +127,14 @@ public class NangjangDragable : MonoBehaviour
 		}
 		else if (this.touch.State == MTouchState.Hold && this.longPressing)
 		{
-			Vector3 vector = this.touch.ScreenPositionAtDepthOnPlane(0f);
+			Vector3 touchPos = this.touch.ScreenPositionAtDepthOnPlane(0f);
 			// During the long-press window, more than 0.5 units of vertical movement cancels the
 			// long press.
-			if (Mathf.Abs(vector.y - this.orgTouchPos.y) > 0.5f)
+			if (Mathf.Abs(touchPos.y - this.orgTouchPos.y) > 0.5f)
 			{
 				this.StopLongPress();
 			}
-			if (Mathf.Abs(vector.x - this.orgTouchPos.x) <= 1f || this.touch == null)
+			if (Mathf.Abs(touchPos.x - this.orgTouchPos.x) <= 1f || this.touch == null)
 			{
 				return;
 			}
@@ -173,21 +173,21 @@ public class NangjangDragable : MonoBehaviour
 			Vector3 position = this.trans.transform.position;
 			// The drag depth is measured from the camera. It is 0.2 closer inside the fridge area
 			// and 0.05 farther outside it, plus the food's own FridgeFoodDragOffset.
-			float num = -0.2f;
+			float depthOffset = -0.2f;
 			if (this.TouchOutsideFridgeFilter(this.touch))
 			{
-				num = 0.05f;
+				depthOffset = 0.05f;
 			}
-			Vector3 vector = this.touch.ScreenPositionAtDepthOnCameraPlane(this.DepthToCamera + num + base.GetComponent<NangjangEumsik>().GetFoodInstance().OriginBlueprint.FridgeFoodDragOffset);
+			Vector3 dragPos = this.touch.ScreenPositionAtDepthOnCameraPlane(this.DepthToCamera + depthOffset + base.GetComponent<NangjangEumsik>().GetFoodInstance().OriginBlueprint.FridgeFoodDragOffset);
 			// Keeps the dragged item at y 0.28 or higher.
-			vector.y = ((vector.y >= 0.28f) ? vector.y : 0.28f);
+			dragPos.y = ((dragPos.y >= 0.28f) ? dragPos.y : 0.28f);
 			if (this.dragState == NangjangDragable.DragState.LIMITED)
 			{
-				Vector3 a = this.orgTouchPos - vector;
+				Vector3 moved = this.orgTouchPos - dragPos;
 				// Hands the touch off when vertical movement is more than twice the horizontal.
 				// For example, dx 0.1 and dy 0.3 give 20 < 30. The check runs every frame while
 				// the drag is LIMITED, and the item does not move in that state.
-				if (Mathf.Abs(a.x * 200f) < Mathf.Abs(a.y * 100f))
+				if (Mathf.Abs(moved.x * 200f) < Mathf.Abs(moved.y * 100f))
 				{
 					Singleton<NangJangJojulja>.Instance.TakeDrag(this.touch);
 					return;
@@ -197,8 +197,7 @@ public class NangjangDragable : MonoBehaviour
 			{
 				// At 60 fps the factor is 0.5, so the item covers half the remaining gap each
 				// frame.
-				Vector3 vector2 = Vector3.Lerp(position, vector, Time.deltaTime * 30f);
-				this.trans.transform.position = vector2;
+				this.trans.transform.position = Vector3.Lerp(position, dragPos, Time.deltaTime * 30f);
 				Bounds bounds = Singleton<NangJangJojulja>.Instance.FridgeArea.bounds;
 			}
 		}
@@ -206,8 +205,7 @@ public class NangjangDragable : MonoBehaviour
 		{
 			// With no touch, the item eases back to its parent's origin, covering about a third of
 			// the gap per frame at 60 fps.
-			Vector3 localPosition = Vector3.Lerp(this.trans.transform.localPosition, Vector3.zero, Time.deltaTime * 20f);
-			this.trans.transform.localPosition = localPosition;
+			this.trans.transform.localPosition = Vector3.Lerp(this.trans.transform.localPosition, Vector3.zero, Time.deltaTime * 20f);
 		}
 	}
 

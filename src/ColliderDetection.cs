@@ -13,7 +13,7 @@ public class ColliderDetection : MonoBehaviour
         {
 
             RaycastHit hit;
-            if (Physics.Raycast(new Ray(this.transform.position, Vector3.down), out hit, 0.01f, ((int)1) << LayerMask.NameToLayer("tool")))
+            if (Physics.Raycast(new Ray(this.transform.position, Vector3.down), out hit, 0.01f, 1 << LayerMask.NameToLayer("tool")))
             {
                 GetComponent<EumsikKkulGi>().enabled = false;
                 GetComponent<EumsikMulchae>().enabled = false;

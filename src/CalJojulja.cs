@@ -137,8 +137,8 @@ public class CalJojulja : MonoBehaviour {
 	Color CalculateColor() {
 		Color returnColor = Color.black;
 		if(Singleton<EumsikJojulja>.Instance.tableFood.Count != 0){
-			foreach(EumsikGakChae gameObject in Singleton<EumsikJojulja>.Instance.tableFood){
-				returnColor += gameObject.GetLiquidColor();}
+			foreach(EumsikGakChae food in Singleton<EumsikJojulja>.Instance.tableFood){
+				returnColor += food.GetLiquidColor();}
 		}
 
 		return returnColor;

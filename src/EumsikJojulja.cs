@@ -358,12 +358,12 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 		
 		tableFood.Remove(EumsikGakChae);
 	}
-	internal void RemoveFromTableLiquid(LiquidFoodInstance EumsikGakChae)
+	internal void RemoveFromTableLiquid(LiquidFoodInstance liquid)
 	{
-		if (!tableLiquidFood.Contains(EumsikGakChae))
+		if (!tableLiquidFood.Contains(liquid))
 			return;
 		
-		tableLiquidFood.Remove(EumsikGakChae);
+		tableLiquidFood.Remove(liquid);
 	}
 	
 	internal void addTableLiquid(LiquidFoodInstance lqd)
@@ -555,14 +555,14 @@ public class EumsikJojulja : Singleton<EumsikJojulja>	// 음식생성 메니져
 		OnFoodGameObjectDestroyed(instance);
 	}
 
-	internal void DestroyLiquidFoodGameObject(LiquidFoodGameObject EumsikMulchae)
+	internal void DestroyLiquidFoodGameObject(LiquidFoodGameObject liquidObject)
 	{
-		LiquidFoodInstance instance = EumsikMulchae.Instance;
+		LiquidFoodInstance instance = liquidObject.Instance;
 		
 		if (instance.Object == null)
 			return;
 		
-		EumsikMulchae.destroying = true;
+		liquidObject.destroying = true;
 		
 		
 		ClearLiquidInstance(instance);

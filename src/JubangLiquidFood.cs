@@ -62,12 +62,12 @@ public class JubangLiquidFood : MonoBehaviour
         depthToCam = (trans.position - Singleton<GameCamera>.Instance.transform.position).magnitude;
     }
 
-    public void Init(LiquidFoodInstance liquidFoodInstance, JubangPlateSpot SunbanJijum, float fgoScale = 1f, bool isJubangTableFood = false)
+    public void Init(LiquidFoodInstance liquidFoodInstance, JubangPlateSpot spot, float fgoScale = 1f, bool isJubangTableFood = false)
     {
         Start();
 
         this.Instance = liquidFoodInstance;
-        this.Spot = SunbanJijum;
+        this.Spot = spot;
         this.fgoScaling = fgoScale;
 
         boxCol.size = new Vector3(0.17f, 0.03f, 0.17f);
@@ -185,9 +185,9 @@ public class JubangLiquidFood : MonoBehaviour
         this.dragState = SunbanEumsik.DragState.LIMITED;
     }
 
-    internal void SwitchPlate(JubangPlateSpot SunbanJijum)
+    internal void SwitchPlate(JubangPlateSpot spot)
     {
-        this.Spot = SunbanJijum;
+        this.Spot = spot;
     }
 
     IEnumerator StartCO()

@@ -545,14 +545,14 @@ public class JuingongJojulja : Singleton<JuingongJojulja> {
 		yield return null;
 	}
 	
-	IEnumerator EatLqdCO(LiquidFoodInstance EumsikGakChae)
+	IEnumerator EatLqdCO(LiquidFoodInstance liquid)
 	{
 		state = JuingongSangtae.EATING;
 		
 		anim.CrossFadeQueued( ChewingMedium.name, 0.1f, QueueMode.PlayNow );
 		yield return new WaitForSeconds( ChewingMedium.length );
 		
-		EumsikGop evalValue = EvaluateFoodLqd(EumsikGakChae, false);
+		EumsikGop evalValue = EvaluateFoodLqd(liquid, false);
         isParticleOn = false;
 
         StartCoroutine(ReactRoFoodCO(evalValue));

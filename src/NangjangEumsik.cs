@@ -44,11 +44,11 @@ public class NangjangEumsik : MonoBehaviour
 		this.trans = base.transform;
 	}
 
-	internal void Init(EumsikBoksa EumsikBoksa, NangjangEumsikSpawner NangjangEumsikSpawner)
+	internal void Init(EumsikBoksa blueprint, NangjangEumsikSpawner spawner)
 	{
 		this.Start();
-		this.EumsikGakChae = EumsikJojulja.Instance.CreateFoodInstance(EumsikBoksa);
-		this.spawner = NangjangEumsikSpawner;
+		this.EumsikGakChae = EumsikJojulja.Instance.CreateFoodInstance(blueprint);
+		this.spawner = spawner;
 		// The collider is sized to the food's root bounding box, which is what NangjangDragable
 		// raycasts against.
 		this.boxCol.center = this.EumsikGakChae.rootAABBCenter;

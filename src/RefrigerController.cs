@@ -148,10 +148,10 @@ public class RefrigerController : Singleton<RefrigerController>
         RaycastHit rch;
         return CloseCollider.GetComponent<Collider>().Raycast(touch.ToRay(), out rch, 1000);
     }
-    private bool CloseTouchFilterB(MTouch MTouch)
+    private bool CloseTouchFilterB(MTouch touch)
     {
         RaycastHit rch;
-        return CloseColliderB.GetComponent<Collider>().Raycast(MTouch.ToRay(), out rch, 1000);
+        return CloseColliderB.GetComponent<Collider>().Raycast(touch.ToRay(), out rch, 1000);
     }
     void Update()
     {

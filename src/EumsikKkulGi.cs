@@ -256,7 +256,7 @@ public class EumsikKkulGi : MonoBehaviour
 			{
 				foodGo = GetComponent<EumsikMulchae>();
 			}
-			if (!(foodGo == null))
+			if (foodGo != null)
 			{
 				firstTouchFoodInstance = foodGo.GetFoodInstanceByPosition(touch.ScreenPositionAtDepthOnPlane(0f));
 				waitingTouch = true;

@@ -107,7 +107,7 @@ public class EumsikMulchae : MonoBehaviour
 
 	private void OnCollisionEnter(Collision collision)
 	{
-		if (!(hitSc != null) || !hitSc.Source.isPlaying)
+		if (hitSc == null || !hitSc.Source.isPlaying)
 		{
 			if (collision.relativeVelocity.magnitude > ((!Instance.Sliced) ? 0.2f : 0.5f))
 			{

@@ -13,7 +13,7 @@ public class NangjangBottomBar : MonoBehaviour
 
 	private void Start()
 	{
-		Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(this.OnTouch), TouchWoosun.GUI);
+		Singleton<TouchSystem>.Instance.AddTouchDelegate(this.OnTouch, TouchWoosun.GUI);
 	}
 
 	public void OnTouch(List<MTouch> touches)
@@ -23,7 +23,7 @@ public class NangjangBottomBar : MonoBehaviour
 			return;
 		}
 		// TouchFilter both checks the touch state and raycasts the collider.
-		this.touch = TouchSystem.FilterTouch(MTouchState.Press, new TouchSystem.TouchCondition(this.TouchFilter), false);
+		this.touch = TouchSystem.FilterTouch(MTouchState.Press, this.TouchFilter, false);
 		if (this.touch == null)
 		{
 			return;

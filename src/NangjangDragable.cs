@@ -48,7 +48,7 @@ public class NangjangDragable : MonoBehaviour
 		this.col = base.GetComponent<Collider>();
 		this.trans = base.transform;
 		// Registered at the TouchWoosun.SHELVES_FOOD priority and removed in OnDestroy.
-		Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(this.OnTouch), TouchWoosun.SHELVES_FOOD);
+		Singleton<TouchSystem>.Instance.AddTouchDelegate(this.OnTouch, TouchWoosun.SHELVES_FOOD);
 		this.NangJangJojulja = NangJangJojulja.Instance;
 		this.DepthToCamera = 1f;
 		this.originalParentTransform = this.trans.parent;
@@ -63,7 +63,7 @@ public class NangjangDragable : MonoBehaviour
 		}
 		// A new delegate for the same method and target compares equal to the one that was
 		// registered, so this removes the original.
-		Singleton<TouchSystem>.Instance.RemoveTouchDelegate(new TouchSystem.OnTouchDelegate(this.OnTouch));
+		Singleton<TouchSystem>.Instance.RemoveTouchDelegate(this.OnTouch);
 	}
 
 	private void OnTouch(List<MTouch> touches)
@@ -75,7 +75,7 @@ public class NangjangDragable : MonoBehaviour
 			{
 				return;
 			}
-			this.touch = TouchSystem.FilterTouch(touches, MTouchState.Press, new TouchSystem.TouchCondition(this.TouchFilter), false);
+			this.touch = TouchSystem.FilterTouch(touches, MTouchState.Press, this.TouchFilter, false);
 			if (this.touch == null || this.longPressing)
 			{
 				return;

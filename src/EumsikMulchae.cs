@@ -107,7 +107,7 @@ public class EumsikMulchae : MonoBehaviour
 
 	private void OnCollisionEnter(Collision collision)
 	{
-		if (!(hitSc != null) || !hitSc.Source.isPlaying)
+		if (hitSc == null || !hitSc.Source.isPlaying)
 		{
 			if (collision.relativeVelocity.magnitude > ((!Instance.Sliced) ? 0.2f : 0.5f))
 			{
@@ -213,13 +213,11 @@ public class EumsikMulchae : MonoBehaviour
 		}
 		if (floating)
 		{
-			Vector3 position = Vector3.Lerp(floatPos, floatPosTarget, Time.deltaTime * 100f);
-			trans.position = position;
+			trans.position = Vector3.Lerp(floatPos, floatPosTarget, Time.deltaTime * 100f);
 		}
 		else
 		{
-			Vector3 position2 = Vector3.Lerp(floatPos, drag.curDragPos, Time.deltaTime * 100f);
-			trans.position = position2;
+			trans.position = Vector3.Lerp(floatPos, drag.curDragPos, Time.deltaTime * 100f);
 		}
 	}
 

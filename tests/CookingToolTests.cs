@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Jobs 11 to 14: each tool scene on a kitchen rig (cameras, touch, sound, food manager, tool root); food comes in
+// Each tool scene on a kitchen rig (cameras, touch, sound, food manager, tool root); food comes in
 // through EumsikJojulja as the tray puts it down.
 public class CookingToolTests : IDisposable
 {
@@ -119,7 +119,7 @@ public class CookingToolTests : IDisposable
 
 	static void Tap(Vector2 pos) { Touch(pos, TouchPhase.Began); Touch(pos, TouchPhase.Ended); Host.SetTouches(); }
 
-	// The teardown of the tools that Job11 and Job13 do not leave runs here, its log dropped.
+	// The teardown of the tools that the frying-pan and pot tests do not leave runs here, its log dropped.
 	public void Dispose() { Host.Reset(); Console.SetError(stderr); }
 
 	static FryingPanController Pan()
@@ -141,7 +141,7 @@ public class CookingToolTests : IDisposable
 	}
 
 	[Fact]
-	public void Job11_FryingPanFriesFoodAndSpringsBackFromATouch()
+	public void FryingPanFriesFoodAndSpringsBackFromATouch()
 	{
 		var pan = Pan();
 		var food = Food(new Vector3(0, 0.02f, 0));
@@ -196,7 +196,7 @@ public class CookingToolTests : IDisposable
 	}
 
 	[Fact]
-	public void Job13_PotBoilsSunkFoodThatBobsAndTheWaterTakesTheLiquidColour()
+	public void PotBoilsSunkFoodThatBobsAndTheWaterTakesTheLiquidColour()
 	{
 		var pot = Pot();
 		var food = Food(new Vector3(0, 0.45f, 0));
@@ -251,7 +251,7 @@ public class CookingToolTests : IDisposable
 	}
 
 	[Fact]
-	public void Job14_OvenTapClosesDoorBakesAndDeformsFoodWithSmokeThenOpens()
+	public void OvenTapClosesDoorBakesAndDeformsFoodWithSmokeThenOpens()
 	{
 		var oven = Oven();
 		var food = Food(new Vector3(0, 0.02f, 0));
@@ -306,7 +306,7 @@ public class CookingToolTests : IDisposable
 	}
 
 	[Fact]
-	public void Job12_GasRangeKnobHeatsAndFoldsTheIngredientsIntoTheBowl()
+	public void GasRangeKnobHeatsAndFoldsTheIngredientsIntoTheBowl()
 	{
 		var gas = Range();
 		var food = Food(new Vector3(0, 0.02f, 0));

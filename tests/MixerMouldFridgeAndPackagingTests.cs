@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 15 to 18 and 21: mixer, batter jug and moulds, chilling fridge, shaker pieces, packaging machine.
+// Mixer, batter jug and moulds, chilling fridge, shaker pieces, packaging machine.
 public class MixerMouldFridgeAndPackagingTests
 {
 	static Camera cam;
@@ -124,7 +124,7 @@ public class MixerMouldFridgeAndPackagingTests
 	}
 
 	[Fact]
-	public void Job15_MixerBlendsFoodIntoCupLiquid()
+	public void MixerBlendsFoodIntoCupLiquid()
 	{
 		Kitchen();
 		var m = Go("mixer");
@@ -195,7 +195,7 @@ public class MixerMouldFridgeAndPackagingTests
 	}
 
 	[Fact]
-	public void Job16_17_21_BatterFillsTheJugPullsPourCavitiesTheChilledMouldShowsThemAndItsShakerDropsPieces()
+	public void BatterFillsTheJugPullsPourCavitiesTheChilledMouldShowsThemAndItsShakerDropsPieces()
 	{
 		Kitchen();
 		var plate = Plate();
@@ -274,8 +274,8 @@ public class MixerMouldFridgeAndPackagingTests
 		Assert.Equal(-0.035f * 0.5f, zub.topBone.localPosition.x, 0.001f);
 		Assert.Equal(-0.1f, cavities.localPosition.x, 0.001f);
 
-		// The tool is left; RestoreTableFoodToTray would put a mould food on the plate this way, but nothing in the
-		// first commit makes the mould tool's mould a table food.
+		// The tool is left; RestoreTableFoodToTray would put a mould food on the plate this way, but nothing here
+		// makes the mould tool's mould a table food.
 		UnityEngine.Object.Destroy(m);
 		plate.AddTulFood();
 		// The fridge chills the mould taken from the plate and turns it over; left, it is on the plate with its cavities.
@@ -342,7 +342,7 @@ public class MixerMouldFridgeAndPackagingTests
 	}
 
 	[Fact]
-	public void Job18_PackagingWrapsChocolateInPickedSlot()
+	public void PackagingWrapsChocolateInPickedSlot()
 	{
 		Kitchen();
 		var m = Go("packager");

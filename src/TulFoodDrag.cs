@@ -106,10 +106,10 @@ public class TulFoodDrag : MonoBehaviour
             {
                 return;
             }
-            Vector3 a = this.touch.ScreenPositionAtDepthOnPlane(0f);
+            Vector3 oldPos = this.touch.ScreenPositionAtDepthOnPlane(0f);
             this.pinchTouch = touch;
             this.pinchTouch.Used = true;
-            this.touchToPinchBaseDistance = Vector2.Distance(a, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
+            this.touchToPinchBaseDistance = Vector2.Distance(oldPos, touch.ScreenPositionAtDepthOnPlane(Singleton<GiguJojulja>.Instance != null ? Singleton<GiguJojulja>.Instance.GroundDepth : 0f));
         }
     }
 
@@ -122,11 +122,11 @@ public class TulFoodDrag : MonoBehaviour
     {
         if (this.touch != null)
         {
-            float num = this.timeSinceTouch;
+            float lastTimeTouch = this.timeSinceTouch;
             this.timeSinceTouch += Time.deltaTime;
-            if (num <= this.EumsikJojulja.LiftingDelay && this.timeSinceTouch >= this.EumsikJojulja.LiftingDelay)
+            if (lastTimeTouch <= this.EumsikJojulja.LiftingDelay && this.timeSinceTouch >= this.EumsikJojulja.LiftingDelay)
             {
-                Vector3 a = this.touch.ScreenPositionAtDepthOnPlane(0f);
+                Vector3 temp = this.touch.ScreenPositionAtDepthOnPlane(0f);
                 this.currentLiftOffset = 0f;
             }
             if (Singleton<GiguJojulja>.Instance == null)
@@ -135,24 +135,24 @@ public class TulFoodDrag : MonoBehaviour
             }
             if (isToolFoodDraging)
             {
-                Vector3 vector = this.touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
-                Vector2 v = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
-                Vector2 vector2 = Maegae2.NewY(vector);
-                Vector2 vector3 = vector2 - v;
+                Vector3 pos = this.touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
+                Vector2 toolPos = Maegae2.NewY(Singleton<GiguJojulja>.Instance.tool.position);
+                Vector2 targetPos = Maegae2.NewY(pos);
+                Vector2 dirVec = targetPos - toolPos;
                 float toolRadius = Singleton<GiguJojulja>.Instance.toolRadius;
-                float magnitude = vector3.magnitude;
-                float num2 = toolRadius * 0.5f;
-                if (magnitude > num2)
+                float targetDist = dirVec.magnitude;
+                float targetInRadius = toolRadius * 0.5f;
+                if (targetDist > targetInRadius)
                 {
-                    Vector2 b = vector3 / magnitude * (magnitude - num2);
-                    vector2 -= b;
-                    vector = new Vector3(vector2.x, vector.y, vector2.y);
+                    Vector2 dirInRadius = dirVec / targetDist * (targetDist - targetInRadius);
+                    targetPos -= dirInRadius;
+                    pos = new Vector3(targetPos.x, pos.y, targetPos.y);
                 }
-                this.curDragPos = Vector3.Lerp(this.curDragPos, vector, Time.fixedDeltaTime * 10f);
+                this.curDragPos = Vector3.Lerp(this.curDragPos, pos, Time.fixedDeltaTime * 10f);
             }
-            Vector3 v2 = this.touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
-            RaycastHit raycastHit;
-            if ((longPressStackPos - v2).magnitude < 0.005f && !longPressing && !Singleton<SunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out raycastHit, 1000f))
+            Vector3 curScreenPos = this.touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
+            RaycastHit hit;
+            if ((longPressStackPos - curScreenPos).magnitude < 0.005f && !longPressing && !Singleton<SunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out hit, 1000f))
             {
                 longPressTime += Time.deltaTime;
                 if (longPressTime > 1f)
@@ -165,7 +165,7 @@ public class TulFoodDrag : MonoBehaviour
             {
                 longPressTime = 0f;
             }
-            longPressStackPos = v2;
+            longPressStackPos = curScreenPos;
         }
     }
 

@@ -75,13 +75,13 @@ public class TulFoodGameObject : MonoBehaviour
 
     public void Render(ref int renderQueue)
 	{
-		Vector3 renderScale = this.renderScale * attachScale * Instance.OriginBlueprint.Scale;
-		Matrix4x4 matrix = Matrix4x4.TRS(trans.position, trans.rotation, renderScale);
+		Vector3 actualScale = renderScale * attachScale * Instance.OriginBlueprint.Scale;
+		Matrix4x4 matrix = Matrix4x4.TRS(trans.position, trans.rotation, actualScale);
 		if (falling || floating)
 		{
-			int num = global::EumsikJojulja.MaxRenderQueue;
+			int prevRenderQueue = EumsikJojulja.MaxRenderQueue;
 			Instance.RootRender(ref matrix, go.layer, ref Singleton<EumsikJojulja>.Instance.TopRenderQueue, true);
-			LastRenderQueue = num;
+			LastRenderQueue = prevRenderQueue;
 		}
 		else
 		{
@@ -153,24 +153,24 @@ public class TulFoodGameObject : MonoBehaviour
 		{
 			if (floating)
 			{
-				Vector3 floatPos = Vector3.Lerp(this.floatPos, floatPosTarget, Time.deltaTime * 100f);
-				trans.position = floatPos;
+				Vector3 newPos = Vector3.Lerp(floatPos, floatPosTarget, Time.deltaTime * 100f);
+				trans.position = newPos;
 			}
 			else
 			{
-				Vector3 floatPos2 = Vector3.Lerp(this.floatPos, drag.curDragPos, Time.deltaTime * 100f);
-				trans.position = floatPos2;
+				Vector3 newPos = Vector3.Lerp(floatPos, drag.curDragPos, Time.deltaTime * 100f);
+				trans.position = newPos;
 			}
 		}
 		else
 		{
-			float num = 1f;
+			float speedMul = 1f;
 			if (Singleton<ObeunJojulja>.Instance != null)
 			{
-				num = ((!Singleton<ObeunJojulja>.Instance.isMoving) ? 1f : 10f);
+				speedMul = ((!Singleton<ObeunJojulja>.Instance.isMoving) ? 1f : 10f);
 			}
-			Vector3 floatPosTarget = new Vector3(Singleton<GiguJojulja>.Instance.toolGigu.transform.position.x - 0.1f, trans.position.y, Singleton<GiguJojulja>.Instance.toolGigu.transform.position.z);
-			floatPos = Vector3.Lerp(floatPos, floatPosTarget, Time.deltaTime * 3f * num);
+			Vector3 giguPos = new Vector3(Singleton<GiguJojulja>.Instance.toolGigu.transform.position.x - 0.1f, trans.position.y, Singleton<GiguJojulja>.Instance.toolGigu.transform.position.z);
+			floatPos = Vector3.Lerp(floatPos, giguPos, Time.deltaTime * 3f * speedMul);
 			trans.position = floatPos;
 		}
 	}

@@ -92,32 +92,32 @@ public class NambiEumsik : GiguBupoom
 			// current y each step.
 			this.cookingTime = this.spawnTime / 2f;
 		}
-		float value = Mathf.PerlinNoise(Time.time * 1f, this.random * 10f);
-		float value2 = Mathf.PerlinNoise(this.random * 10f, Time.time * 1f);
-		float value3 = MathHelperDonut.Remap01(value, -1f, 1f);
-		float value4 = MathHelperDonut.Remap01(value2, -1f, 1f);
+		float noiseX = Mathf.PerlinNoise(Time.time * 1f, this.random * 10f);
+		float noiseZ = Mathf.PerlinNoise(this.random * 10f, Time.time * 1f);
+		float pushX = MathHelperDonut.Remap01(noiseX, -1f, 1f);
+		float pushZ = MathHelperDonut.Remap01(noiseZ, -1f, 1f);
 		// Scaled by BoilingPercentage, so there is no sideways push when the pot is cold.
-		this.noise = new Vector3(value3, 0f, value4) * 0.005f * this.boiler.BoilingPercentage;
+		this.noise = new Vector3(pushX, 0f, pushZ) * 0.005f * this.boiler.BoilingPercentage;
 		Vector3 position = this.trans.position;
-		float b = Mathf.Lerp(0f, 0.06f, this.boiler.BoilingPercentage);
+		float phaseStep = Mathf.Lerp(0f, 0.06f, this.boiler.BoilingPercentage);
 		// The phase advances by deltaTime times the boil fraction, plus a per-frame constant of up
 		// to 0.06. At full boil and 60 fps, that is about 0.077 per frame.
-		this.t += Time.deltaTime * this.boiler.BoilingPercentage + b;
-		float a = Mathf.Lerp(0f, 0.03f, this.boiler.BoilingPercentage);
-		float b2 = Mathf.Lerp(0.005f, -0.005f, (1f + Mathf.Sin(this.t)) / 2f);
+		this.t += Time.deltaTime * this.boiler.BoilingPercentage + phaseStep;
+		float boilRise = Mathf.Lerp(0f, 0.03f, this.boiler.BoilingPercentage);
+		float bob = Mathf.Lerp(0.005f, -0.005f, (1f + Mathf.Sin(this.t)) / 2f);
 		// At full boil this ranges from origY + 0.025 to origY + 0.035. When cold, it ranges from
 		// origY - 0.005 to origY + 0.005.
-		this.waveHeight = this.origY + a + b2;
+		this.waveHeight = this.origY + boilRise + bob;
 	}
 
 	private void FixedUpdate()
 	{
 		// Computed every physics step, but used only while the food is locked and not being
 		// dragged.
-		float d = Mathf.Lerp(this.trans.position.y, this.waveHeight, this.cookingTime);
+		float newY = Mathf.Lerp(this.trans.position.y, this.waveHeight, this.cookingTime);
 		if (this.isReleased && !this.EumsikKkulGi.Dragging())
 		{
-			this.trans.position = new Vector3(this.trans.position.x, d, this.trans.position.z);
+			this.trans.position = new Vector3(this.trans.position.x, newY, this.trans.position.z);
 			this.rigid.AddForce(this.noise);
 		}
 	}

@@ -94,19 +94,19 @@ public class NambiJojulja : Singleton<NambiJojulja>
 
 	private void updateFryingPercentage()
 	{
-		float num = this.BoilingPercentage;
+		float percentage = this.BoilingPercentage;
 		if (this.isButtonPshd)
 		{
 			// The step is per frame, not scaled by time. Going from 0 to 1 takes 100 frames, about
 			// 1.7 seconds at 60 fps.
-			num += 0.01f;
+			percentage += 0.01f;
 		}
 		else
 		{
-			num -= 0.01f;
+			percentage -= 0.01f;
 		}
 		// Clamped to 0..1, because NambiEumsik uses it as a Lerp factor and a force scale.
-		this.BoilingPercentage = Mathf.Clamp(num, 0f, 1f);
+		this.BoilingPercentage = Mathf.Clamp(percentage, 0f, 1f);
 	}
 
 	private void Update()

@@ -135,10 +135,9 @@ public class TulController : Singleton<TulController>
         else if (this.touch.State == MTouchState.Hold)
         {
             this.touchDeltaDist = (this.touch.Position - this.firstPrePos).magnitude;
-            Vector2 normalized = (this.touch.Position - this.prePos).normalized;
-            float x = MathHelperDonut.Remap(this.touchDeltaDist, 0f, 500f, -20f, 52f);
-            this.JjikgaeStickRot = x;
-            if (normalized.y < 0f)
+            Vector2 moveDir = (this.touch.Position - this.prePos).normalized;
+            this.JjikgaeStickRot = MathHelperDonut.Remap(this.touchDeltaDist, 0f, 500f, -20f, 52f);
+            if (moveDir.y < 0f)
             {
                 this.isRotaing = true;
             }
@@ -227,8 +226,8 @@ public class TulController : Singleton<TulController>
 
     private bool ButtonTouchFilter(MTouch MTouch)
     {
-        RaycastHit raycastHit;
-        return this.ButtonCollider.Raycast(MTouch.ToRay(), out raycastHit, 1000f);
+        RaycastHit hit;
+        return this.ButtonCollider.Raycast(MTouch.ToRay(), out hit, 1000f);
     }
 
     private void ShakeTransform(Quaternion originalRotation, ref Quaternion targetShakeRotation, bool calculateShakeTime = false)

@@ -141,7 +141,7 @@ public class CanFoodDrag : MonoBehaviour
             // 음식물이 원래 위치에서 0.005 이하로만 움직일 때
             Vector3 curScreenPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position) + new Vector3(0f, 0.03f, 0f);
             RaycastHit hit;
-            if ((longPressStackPos - curScreenPos).magnitude < (float)(0.005)
+            if ((longPressStackPos - curScreenPos).magnitude < 0.005f
                 && !longPressing && !Singleton<SunbanJojulja>.Instance.TrayCollider.Raycast(touch.ToRay(), out hit, 1000f))
             {
                 longPressTime += Time.deltaTime;

@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 19, 20, 34, 35: ingredient packs, cans, effects, glazer.
+// Ingredient packs, cans, effects, glazer.
 public class PacksCansEffectsAndGlazerTests
 {
 	static StringWriter err;
@@ -58,7 +58,7 @@ public class PacksCansEffectsAndGlazerTests
 		var sori = sys.AddComponent<PicaSoriJungsim>();
 		foreach (FieldInfo f in typeof(PicaSoriJungsim).GetFields())
 			f.SetValue(sori, f.FieldType == typeof(SoriHyogwa) ? new SoriHyogwa() : (object)new SoriBanbok());
-		// Bystanders whose own jobs are tested elsewhere: present for the tools' Start, not running.
+		// Bystanders tested elsewhere: present for the tools' Start, not running.
 		var gui = sys.AddComponent<GuiJojulja>();
 		var bottom = sys.AddComponent<BottomSunbanJojulja>();
 		var tbb = Go("trayBottomButton", Vector3.zero).AddComponent<TrayBottomButton>();
@@ -161,7 +161,7 @@ public class PacksCansEffectsAndGlazerTests
 	}
 
 	[Fact]
-	public void Job19_PacksPourLiquidAndDryIntoTheBowlAndTheEggIntoTheMixerBowl()
+	public void PacksPourLiquidAndDryIntoTheBowlAndTheEggIntoTheMixerBowl()
 	{
 		var food = Kitchen();
 		var range = Go("gasRange", new Vector3(0.5f, 0, 0));
@@ -223,7 +223,7 @@ public class PacksCansEffectsAndGlazerTests
 	}
 
 	[Fact]
-	public void Job20_CanReleasedOverTheMeltingPotDrops20Pieces()
+	public void CanReleasedOverTheMeltingPotDrops20Pieces()
 	{
 		var food = Kitchen();
 		var holder = Go("melted", Vector3.zero);
@@ -270,7 +270,7 @@ public class PacksCansEffectsAndGlazerTests
 	}
 
 	[Fact]
-	public void Job34_EffectsFireWhereAskedNoiseMovesParticlesAndTheWireSpansItsPoints()
+	public void EffectsFireWhereAskedNoiseMovesParticlesAndTheWireSpansItsPoints()
 	{
 		Host.Reset();
 		Console.SetError(err = new StringWriter());
@@ -361,7 +361,7 @@ public class PacksCansEffectsAndGlazerTests
 	}
 
 	[Fact]
-	public void Job35_LeversTurnTheCarouselAndTheSlideGlazesTheDonutUnderIt()
+	public void LeversTurnTheCarouselAndTheSlideGlazesTheDonutUnderIt()
 	{
 		Kitchen();
 		var glazer = Go("glazer", Vector3.zero);

@@ -175,7 +175,7 @@ public class PackageJojulja : Singleton<PackageJojulja>
 
     private void OnDestroy()
     {
-        if ((UnityEngine.Object)Singleton<TouchSystem>.Instance != (UnityEngine.Object)null)
+        if (Singleton<TouchSystem>.Instance != null)
         {
             Singleton<TouchSystem>.Instance.RemoveTouchDelegate(new TouchSystem.OnTouchDelegate(OnTouch));
         }

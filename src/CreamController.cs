@@ -1,7 +1,7 @@
 // Builds the cream a piping bag squeezes onto a decoration. SetVertexList gives the nozzle's outline (read flat and
 // scaled to unit size), SetRadius its size and divVal how many outline points make a ring. Each hit farther than
 // minStep from the last adds a ring of the outline just above the surface, and the rings are joined into a tube
-// in the space of the strand's object; a first call (b) starts a new strand.
+// in the space of the strand's object; a call with newStrand set starts a new strand.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -46,9 +46,9 @@ public class CreamController : Singleton<CreamController>
 			profile.Add(new Vector2(Vector3.Dot(v - c, u), Vector3.Dot(v - c, w)) / max);
 	}
 
-	public Mesh PippingMesh(RaycastHit hit, GameObject go, bool b)
+	public Mesh PippingMesh(RaycastHit hit, GameObject go, bool newStrand)
 	{
-		if (b)
+		if (newStrand)
 		{
 			mesh = new Mesh();
 			rings.Clear();

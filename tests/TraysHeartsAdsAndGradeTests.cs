@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
-// Jobs 23-26, 28-32, 36: side tray, shaker, bottom trays and items, hearts, gift box, unlocking, grade, parental gate, spawn bounds.
+// Side tray, shaker, bottom trays and items, hearts, gift box, unlocking, grade, parental gate, spawn bounds.
 public class TraysHeartsAdsAndGradeTests
 {
 	static Camera cam, gui;
@@ -206,7 +206,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job23_SideTray_ALongPressedTableGroupGoesOntoAPlateAndALongPressDragsItBackOntoTheTable()
+	public void SideTray_ALongPressedTableGroupGoesOntoAPlateAndALongPressDragsItBackOntoTheTable()
 	{
 		var hub = Tool();
 		Add<TrayButton>(hub.trayRootButton, t => { t.trayOn = t.trayOff = t.transform.GetChild(0).gameObject; t.col = t.gameObject.AddComponent<BoxCollider>(); });
@@ -236,7 +236,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job24_Shaker_ShakingOverAFoodAddsItsTasteAndSplat()
+	public void Shaker_ShakingOverAFoodAddsItsTasteAndSplat()
 	{
 		var hub = Tool();
 		var tray = Singleton<SunbanJojulja>.Instance;
@@ -264,7 +264,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job25_BottomTrays_ButtonsOpenCloseAndSwitchTheSetsDragsScrollAndTheCameraFollows()
+	public void BottomTrays_ButtonsOpenCloseAndSwitchTheSetsDragsScrollAndTheCameraFollows()
 	{
 		Func<GameObject> trayP = () => Anim(new GameObject(), "buttonAnim", "buttonAnimDeco").gameObject;
 		var hub = Tool();
@@ -324,7 +324,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job26_TrayItems_BoxRibbonCreamStickerPowderPipingAndSauceDoTheirWork()
+	public void TrayItems_BoxRibbonCreamStickerPowderPipingAndSauceDoTheirWork()
 	{
 		var hub = Tool();
 		var deco = Tray<BottomDecoSunbanJojulja>(-1.5f, -1.6f);
@@ -392,7 +392,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job28_Hearts_ATappedCoinAddsASavedHeartThatTheCountersShow()
+	public void Hearts_ATappedCoinAddsASavedHeartThatTheCountersShow()
 	{
 		var hub = Gui(SceneLoader.SceneList.JuBang);
 		Add<HeartButton>(hub.heartButton, h => { h.tm = h.gameObject.AddComponent<TextMesh>(); h.sprite = h.transform; h.gameObject.AddComponent<SpriteRenderer>(); h.anim = Anim(h.gameObject, "hearyButton"); });
@@ -415,7 +415,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job29_GiftBox_OnlyAFinishedAdGivesTheExtraFoodAndTheCongrats()
+	public void GiftBox_OnlyAFinishedAdGivesTheExtraFoodAndTheCongrats()
 	{
 		var hub = Gui();
 		var box = Add<GiftBoxController>(Go("gift", new Vector3(0f, 0f, 1f), null, 1f), b => Anim(b.gameObject, "giftBoxDown"));
@@ -442,7 +442,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job30_Unlocking_ALockedItemUnlocksForTwentyHeartsOrAFinishedAd()
+	public void Unlocking_ALockedItemUnlocksForTwentyHeartsOrAFinishedAd()
 	{
 		var hub = Tool();
 		var tray = Tray<BottomTopingSunbanJojulja>(1f, -1.6f);
@@ -474,7 +474,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job31_Grade_TheSavedGradeShowsItsTierAndEachTierItsOwnNumber()
+	public void Grade_TheSavedGradeShowsItsTierAndEachTierItsOwnNumber()
 	{
 		Host.Reset();
 		new GameObject("touch").AddComponent<TouchSystem>();
@@ -505,7 +505,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job32_ParentalGate_OnlyAGrownUpsBirthYearOpensTheShop()
+	public void ParentalGate_OnlyAGrownUpsBirthYearOpensTheShop()
 	{
 		var hub = Gui();
 		var shop = Add<ShopButton>(hub.shopButton, b => { b.col = Button(0.9f, 0.1f, b.transform); b.sprite = b.gameObject.AddComponent<SpriteRenderer>(); });
@@ -547,7 +547,7 @@ public class TraysHeartsAdsAndGradeTests
 	}
 
 	[Fact]
-	public void Job36_SpawnBounds_FoodSpawnsAboveTheGroundBetweenTheWalls()
+	public void SpawnBounds_FoodSpawnsAboveTheGroundBetweenTheWalls()
 	{
 		Host.Reset();
 		new GameObject("touch").AddComponent<TouchSystem>();

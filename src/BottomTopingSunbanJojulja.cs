@@ -88,14 +88,14 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 		Singleton<TouchSystem>.Instance.AddTouchDelegate(new TouchSystem.OnTouchDelegate(OnTouch), TouchWoosun.TRAY);
 		trayOrgY = TrayShelf.localPosition.y;
 		trayHiddenY = trayOrgY - 0.033f;
-		Vector3 vector = TrayShelf.localPosition;
-		vector.y = trayHiddenY;
-		TrayShelf.localPosition = vector;
+		Vector3 vec = TrayShelf.localPosition;
+		vec.y = trayHiddenY;
+		TrayShelf.localPosition = vec;
 		trayLength = 20f;
 		holderOrgX = TrayStuffHolder.localPosition.z;
 		plateHolderOrgX = PlateHolder.transform.localPosition.x;
 		holderTargetX = holderOrgX + CondimentWidth;
-		if ((double)Singleton<SunbanCamera>.Instance.getCam().aspect < 1.5)
+		if (Singleton<SunbanCamera>.Instance.getCam().aspect < 1.5)
 		{
 			TrayItemPipping.gameObject.SetActive(false);
 			TrayItem43Pipping.gameObject.SetActive(true);
@@ -148,14 +148,14 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 
 	private void Update()
 	{
-		Vector3 vector = TrayShelf.localPosition;
-		vector.y = Mathf.Lerp(vector.y, (!IsClosed) ? trayOrgY : trayHiddenY, Time.deltaTime * 10f);
-		TrayShelf.localPosition = vector;
-		float num = 1f - Mathf.Abs(vector.y - trayOrgY) / Mathf.Abs(trayOrgY - trayHiddenY);
+		Vector3 vec = TrayShelf.localPosition;
+		vec.y = Mathf.Lerp(vec.y, (!IsClosed) ? trayOrgY : trayHiddenY, Time.deltaTime * 10f);
+		TrayShelf.localPosition = vec;
+		float scrollRatio = 1f - Mathf.Abs(vec.y - trayOrgY) / Mathf.Abs(trayOrgY - trayHiddenY);
 		if (Singleton<GameCamera>.Instance != null)
 		{
-			float num2 = ((!(Singleton<GiguJojulja>.Instance != null)) ? 1f : Singleton<GiguJojulja>.Instance.trayCamDownOffsetScale);
-			Singleton<GameCamera>.Instance.MoveY4(num * camScrollY * num2 * -1f);
+			float scale = ((!(Singleton<GiguJojulja>.Instance != null)) ? 1f : Singleton<GiguJojulja>.Instance.trayCamDownOffsetScale);
+			Singleton<GameCamera>.Instance.MoveY4(scrollRatio * camScrollY * scale * -1f);
 		}
 	}
 
@@ -169,23 +169,23 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 		{
 			openTouch = null;
 		}
-		float magnitude = (TrayShelfGeo.position - Singleton<SunbanCamera>.Instance.transform.position).magnitude;
+		float camDistance = (TrayShelfGeo.position - Singleton<SunbanCamera>.Instance.transform.position).magnitude;
 		if (scrollTouch == null)
 		{
             scrollTouch = TouchSystem.FilterTouch(new TouchSystem.TouchCondition(TouchFilter), false);
             if (scrollTouch != null && scrollTouch.State == MTouchState.Press)
 			{
                 scrollTouch.Used = true;
-                orgScrollPos = scrollTouch.ScreenPositionAtDepthOnCameraPlane(magnitude - 0.03f, Singleton<SunbanCamera>.Instance.Cam);
+                orgScrollPos = scrollTouch.ScreenPositionAtDepthOnCameraPlane(camDistance - 0.03f, Singleton<SunbanCamera>.Instance.Cam);
 				orgHolder = PlateHolder.transform.localPosition;
 				scrollLastPos = Vector3.zero;
 			}
 		}
 		else if (scrollTouch.State == MTouchState.Hold)
 		{
-            curScrollPos = scrollTouch.ScreenPositionAtDepthOnCameraPlane(magnitude - 0.03f, Singleton<SunbanCamera>.Instance.Cam);
-			float z = -orgHolder.z - (orgScrollPos.x - curScrollPos.x);
-			PlateHolder.transform.localPosition = new Vector3(orgHolder.x, orgHolder.y, 0f - z);
+            curScrollPos = scrollTouch.ScreenPositionAtDepthOnCameraPlane(camDistance - 0.03f, Singleton<SunbanCamera>.Instance.Cam);
+			float holderZ = orgHolder.z + (orgScrollPos.x - curScrollPos.x);
+			PlateHolder.transform.localPosition = new Vector3(orgHolder.x, orgHolder.y, holderZ);
 		}
 		else if (scrollTouch.State == MTouchState.Release)
 		{
@@ -216,7 +216,7 @@ public class BottomTopingSunbanJojulja : Singleton<BottomTopingSunbanJojulja>
 
 	private bool OpenTouchFilter(MTouch touch)
 	{
-		return touch.Used && touch.UserData is EumsikMulchae && (double)touch.ViewPortPosition().y <= 0.2;
+		return touch.Used && touch.UserData is EumsikMulchae && touch.ViewPortPosition().y <= 0.2;
 	}
 
 	public void SetItems(int idx)

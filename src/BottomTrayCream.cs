@@ -153,20 +153,20 @@ public class BottomTrayCream : MonoBehaviour
 
 	private void SpawnPipping()
 	{
-		GameObject gameObject;
+		GameObject pipping;
 		if (isBut)
 		{
-			gameObject = Instantiate(Singleton<BottomDecoSunbanJojulja>.Instance.butPrefabs, pippingHolder.transform);
+			pipping = Instantiate(Singleton<BottomDecoSunbanJojulja>.Instance.butPrefabs, pippingHolder.transform);
 		}
 		else
 		{
-			gameObject = Instantiate(Singleton<BottomDecoSunbanJojulja>.Instance.pippingPrefabs, pippingHolder.transform);
+			pipping = Instantiate(Singleton<BottomDecoSunbanJojulja>.Instance.pippingPrefabs, pippingHolder.transform);
 		}
-		gameObject.transform.localPosition = Vector3.zero;
-		gameObject.transform.localRotation = Quaternion.Euler(Vector3.zero);
-		gameObject.transform.localScale = Vector3.one;
-		gameObject.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetColor("_Color", color);
-		emitPos = gameObject.transform.GetChild(2).gameObject;
+		pipping.transform.localPosition = Vector3.zero;
+		pipping.transform.localRotation = Quaternion.Euler(Vector3.zero);
+		pipping.transform.localScale = Vector3.one;
+		pipping.transform.GetChild(0).GetComponent<MeshRenderer>().material.SetColor("_Color", color);
+		emitPos = pipping.transform.GetChild(2).gameObject;
 	}
 
 	private bool CheckTouch(MTouch touch)
@@ -228,11 +228,11 @@ public class BottomTrayCream : MonoBehaviour
 		{
 			return;
 		}
-		float num = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
-		targetAttachScale = new Vector3(orgScale.x * num, orgScale.y * num, orgScale.z * num);
+		float downScale = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
+		targetAttachScale = new Vector3(orgScale.x * downScale, orgScale.y * downScale, orgScale.z * downScale);
 		Quaternion localRotation = trans.localRotation;
 		attachScale = trans.localScale;
-		float num2 = Time.deltaTime * 30f;
+		float lerpT = Time.deltaTime * 30f;
 		if (touch != null)
 		{
 			Vector3 position = trans.position;
@@ -246,39 +246,39 @@ public class BottomTrayCream : MonoBehaviour
 						Singleton<GuiJojulja>.Instance.ShowBackBtn();
 					}
 					upsideDownRot = Quaternion.identity * Quaternion.Euler(Onrotation);
-					Vector3 b;
+					Vector3 aimPos;
 					if (Singleton<GiguJojulja>.Instance.TrayParallel)
 					{
-						b = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
+						aimPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
 					}
 					else
 					{
-						b = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
+						aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
 					}
-					position = Vector3.Lerp(position, b, num2);
-					curRot = Quaternion.Slerp(curRot, upsideDownRot, num2);
-					attachScale = Vector3.Lerp(attachScale, targetAttachScale, num2);
-					float num3;
-					bool flag;
+					position = Vector3.Lerp(position, aimPos, lerpT);
+					curRot = Quaternion.Slerp(curRot, upsideDownRot, lerpT);
+					attachScale = Vector3.Lerp(attachScale, targetAttachScale, lerpT);
+					float diff;
+					bool turnedBack;
 					if (Singleton<GiguJojulja>.Instance.TrayParallel)
 					{
-						num3 = lastP.z - position.z;
-						flag = (num3 > 0f && lastDiff < 0f);
+						diff = lastP.z - position.z;
+						turnedBack = (diff > 0f && lastDiff < 0f);
 					}
 					else
 					{
-						num3 = lastP.x - position.x;
-						flag = (num3 < 0f && lastDiff > 0f);
+						diff = lastP.x - position.x;
+						turnedBack = (diff < 0f && lastDiff > 0f);
 					}
-					lastDiff = num3;
+					lastDiff = diff;
 					lastP = position;
 				}
 				else
 				{
-					Vector3 b2 = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
-					position = Vector3.Lerp(position, b2, num2);
-					curRot = Quaternion.Slerp(curRot, orgRot, num2);
-					attachScale = Vector3.Lerp(attachScale, orgScale, num2);
+					Vector3 aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
+					position = Vector3.Lerp(position, aimPos, lerpT);
+					curRot = Quaternion.Slerp(curRot, orgRot, lerpT);
+					attachScale = Vector3.Lerp(attachScale, orgScale, lerpT);
 					lastP = Vector3.zero;
 				}
 
@@ -311,7 +311,7 @@ public class BottomTrayCream : MonoBehaviour
         {
             Vector3 localPosition = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
             curRot = Quaternion.Slerp(curRot, orgRot, Time.deltaTime * 12.5f);
-            attachScale = Vector3.Lerp(attachScale, orgScale, num2);
+            attachScale = Vector3.Lerp(attachScale, orgScale, lerpT);
             trans.localPosition = localPosition;
             lastP = Vector3.zero;
         }
@@ -323,12 +323,12 @@ public class BottomTrayCream : MonoBehaviour
 	internal void RootAddSpiceSplat(RaycastHit hit, Color32 color)
 	{
 		Matrix4x4 worldToLocalMatrix = hit.collider.transform.localToWorldMatrix.inverse;
-		Vector3 vector = worldToLocalMatrix.MultiplyPoint(hit.point);
+		Vector3 localHit = worldToLocalMatrix.MultiplyPoint(hit.point);
 		Vector3[] vertices = hit.collider.GetComponent<MeshFilter>().sharedMesh.vertices;
 		Color32[] colors = hit.collider.GetComponent<MeshFilter>().sharedMesh.colors32;
 		for (int j = 0; j < vertices.Length; j++)
 		{
-			float sqrMagnitude = (vector - vertices[j] * hit.collider.transform.localScale.x).sqrMagnitude;
+			float sqrMagnitude = (localHit - vertices[j] * hit.collider.transform.localScale.x).sqrMagnitude;
 			if (sqrMagnitude < 0.0001f)
 			{
 				colors[j].r = color.r;

@@ -159,9 +159,9 @@ public class BottomTrayDecoItem : MonoBehaviour
 			RaycastHit hitInfo;
 			if (Physics.Raycast(ray, out hitInfo, Mathf.Infinity, 1 << LayerMask.NameToLayer("decoObj")))
 			{
-				GameObject gameObject = Instantiate(decoPrefab, hitInfo.collider.transform);
-				gameObject.transform.position = base.transform.position;
-				gameObject.transform.rotation = base.transform.rotation;
+				GameObject deco = Instantiate(decoPrefab, hitInfo.collider.transform);
+				deco.transform.position = base.transform.position;
+				deco.transform.rotation = base.transform.rotation;
 				StopLongPress();
 			}
 			touch = null;
@@ -201,11 +201,11 @@ public class BottomTrayDecoItem : MonoBehaviour
 		{
 			return;
 		}
-		float num = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
+		float downScale = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
 		targetAttachScale = new Vector3(orgScale.x * targetScale, orgScale.y * targetScale, orgScale.z * targetScale);
 		Quaternion localRotation = trans.localRotation;
 		attachScale = trans.localScale;
-		float num2 = Time.deltaTime * 30f;
+		float lerpT = Time.deltaTime * 30f;
 		if (touch != null)
 		{
 			Vector3 position = trans.position;
@@ -219,39 +219,39 @@ public class BottomTrayDecoItem : MonoBehaviour
 						Singleton<GuiJojulja>.Instance.ShowBackBtn();
 					}
 					upsideDownRot = Quaternion.identity * Quaternion.Euler(Onrotation);
-					Vector3 b;
+					Vector3 aimPos;
 					if (Singleton<GiguJojulja>.Instance.TrayParallel)
 					{
-						b = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
+						aimPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
 					}
 					else
 					{
-						b = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
+						aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
 					}
-					position = Vector3.Lerp(position, b, num2);
-					curRot = Quaternion.Slerp(curRot, upsideDownRot, num2);
-					attachScale = Vector3.Lerp(attachScale, targetAttachScale, num2);
-					float num4;
-					bool flag;
+					position = Vector3.Lerp(position, aimPos, lerpT);
+					curRot = Quaternion.Slerp(curRot, upsideDownRot, lerpT);
+					attachScale = Vector3.Lerp(attachScale, targetAttachScale, lerpT);
+					float diff;
+					bool turnedBack;
 					if (Singleton<GiguJojulja>.Instance.TrayParallel)
 					{
-						num4 = lastP.z - position.z;
-						flag = (num4 > 0f && lastDiff < 0f);
+						diff = lastP.z - position.z;
+						turnedBack = (diff > 0f && lastDiff < 0f);
 					}
 					else
 					{
-						num4 = lastP.x - position.x;
-						flag = (num4 < 0f && lastDiff > 0f);
+						diff = lastP.x - position.x;
+						turnedBack = (diff < 0f && lastDiff > 0f);
 					}
-					lastDiff = num4;
+					lastDiff = diff;
 					lastP = position;
 				}
 				else
 				{
-					Vector3 b2 = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
-					position = Vector3.Lerp(position, b2, num2);
-					curRot = Quaternion.Slerp(curRot, orgRot, num2);
-					attachScale = Vector3.Lerp(attachScale, orgScale, num2);
+					Vector3 aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
+					position = Vector3.Lerp(position, aimPos, lerpT);
+					curRot = Quaternion.Slerp(curRot, orgRot, lerpT);
+					attachScale = Vector3.Lerp(attachScale, orgScale, lerpT);
 					lastP = Vector3.zero;
 				}
 
@@ -272,7 +272,7 @@ public class BottomTrayDecoItem : MonoBehaviour
 		{
 			Vector3 localPosition = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
 			curRot = Quaternion.Slerp(curRot, orgRot, Time.deltaTime * 12.5f);
-			attachScale = Vector3.Lerp(attachScale, orgScale, num2);
+			attachScale = Vector3.Lerp(attachScale, orgScale, lerpT);
 			trans.localPosition = localPosition;
 			lastP = Vector3.zero;
 		}

@@ -219,15 +219,15 @@ public class BottomTraySauceItem : MonoBehaviour
     {
         if (Singleton<GiguJojulja>.Instance == null)
         { return; }
-        float a = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
+        float downScale = Singleton<GiguJojulja>.Instance.TrayItemDownScale;
         targetAttachScale = new Vector3(orgScale.x * targetScale, orgScale.y * targetScale, orgScale.z * targetScale);
-        Quaternion lhs = trans.localRotation;
+        Quaternion localRotation = trans.localRotation;
         attachScale = trans.localScale;
-        float num = Time.deltaTime * 30f;
+        float lerpT = Time.deltaTime * 30f;
 
         if (touch != null)
         {
-            Vector3 zero = trans.position;
+            Vector3 position = trans.position;
             if (dragState == DragState.LIMITED)
             {
             }
@@ -242,38 +242,38 @@ public class BottomTraySauceItem : MonoBehaviour
                         Singleton<GuiJojulja>.Instance.ShowBackBtn();
                     }
                     upsideDownRot = Quaternion.identity * Quaternion.Euler(Onrotation);
-                    Vector3 vector;
+                    Vector3 aimPos;
                     if (Singleton<GiguJojulja>.Instance.TrayParallel)
                     {
-                        vector = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
+                        aimPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
                     }
                     else
                     {
-                        vector = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<BottomDecoSunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
+                        aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<BottomDecoSunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
                     }
-                    zero = Vector3.Lerp(zero, vector, num);
-                    curRot = Quaternion.Slerp(curRot, upsideDownRot, num);
-                    attachScale = Vector3.Lerp(attachScale, targetAttachScale, num);
+                    position = Vector3.Lerp(position, aimPos, lerpT);
+                    curRot = Quaternion.Slerp(curRot, upsideDownRot, lerpT);
+                    attachScale = Vector3.Lerp(attachScale, targetAttachScale, lerpT);
 
                 }
                 else
                 {
-                    Vector3 vector2 = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<BottomDecoSunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
-                    zero = Vector3.Lerp(zero, vector2, num);
-                    curRot = Quaternion.Slerp(curRot, orgRot, num);
-                    attachScale = Vector3.Lerp(attachScale, orgScale, num);
+                    Vector3 aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<BottomDecoSunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
+                    position = Vector3.Lerp(position, aimPos, lerpT);
+                    curRot = Quaternion.Slerp(curRot, orgRot, lerpT);
+                    attachScale = Vector3.Lerp(attachScale, orgScale, lerpT);
                     lastP = Vector3.zero;
                 }
             }
 
-            trans.position = zero;
+            trans.position = position;
         }
         else
         {
-            Vector3 vector3 = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
+            Vector3 localPosition = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
             curRot = Quaternion.Slerp(curRot, orgRot, Time.deltaTime * 12.5f);
-            attachScale = Vector3.Lerp(attachScale, orgScale, num);
-            trans.localPosition = vector3;
+            attachScale = Vector3.Lerp(attachScale, orgScale, lerpT);
+            trans.localPosition = localPosition;
             lastP = Vector3.zero;
         }
 

@@ -224,7 +224,7 @@ public class BottomTrayBoxItem : MonoBehaviour
 		float t = Time.deltaTime * 30f;
 		if (touch != null)
 		{
-			Vector3 vector = trans.position;
+			Vector3 position = trans.position;
 			if (dragState == DragState.FULL)
 			{
 				RaycastHit hitInfo;
@@ -239,47 +239,47 @@ public class BottomTrayBoxItem : MonoBehaviour
 					upsideDownRot = Quaternion.identity * Quaternion.Euler(Onrotation);
 					
 
-					Vector3 vector2;
+					Vector3 aimPos;
 					if (Singleton<GiguJojulja>.Instance.TrayParallel)
 					{
-						vector2 = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
+						aimPos = touch.ScreenPositionAtCPosOnPlaneY(Singleton<GiguJojulja>.Instance.tool.position + new Vector3(0f, Singleton<GiguJojulja>.Instance.TrayItemParallelOffsetY, 0f));
 					}
 					else
 					{
-						vector2 = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
+						aimPos = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.5f + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset, Singleton<SunbanCamera>.Instance.getCam());
 					}
-					vector = Vector3.Lerp(vector, vector2, t);
+					position = Vector3.Lerp(position, aimPos, t);
 					curRot = Quaternion.Slerp(curRot, upsideDownRot, t);
 					attachScale = Vector3.Lerp(attachScale, targetAttachScale, t);
-					float num;
+					float diff;
 					if (Singleton<GiguJojulja>.Instance.TrayParallel)
 					{
-						num = lastP.z - vector.z;
+						diff = lastP.z - position.z;
 					}
 					else
 					{
-						num = lastP.x - vector.x;
+						diff = lastP.x - position.x;
 					}
-					lastDiff = num;
-					lastP = vector;
+					lastDiff = diff;
+					lastP = position;
 				}
 				else
 				{
 					Vector3 to = touch.ScreenPositionAtDepthOnCameraPlane(Singleton<SunbanJojulja>.Instance.depthLen + 0.3f, Singleton<SunbanCamera>.Instance.getCam());
-					vector = Vector3.Lerp(vector, to, t);
+					position = Vector3.Lerp(position, to, t);
 					curRot = Quaternion.Slerp(curRot, orgRot, t);
 					attachScale = Vector3.Lerp(attachScale, orgScale, t);
 					lastP = Vector3.zero;
 				}
 			}
-			trans.position = vector;
+			trans.position = position;
 		}
 		else
 		{
-			Vector3 vector3 = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
+			Vector3 localPosition = Vector3.Lerp(trans.localPosition, orgPos, Time.deltaTime * 12.5f);
 			curRot = Quaternion.Slerp(curRot, orgRot, Time.deltaTime * 12.5f);
 			attachScale = Vector3.Lerp(attachScale, orgScale, t);
-			trans.localPosition = vector3;
+			trans.localPosition = localPosition;
 			lastP = Vector3.zero;
 		}
 		trans.localRotation = curRot;

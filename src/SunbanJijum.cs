@@ -28,7 +28,7 @@ public abstract class SunbanJijum : MonoBehaviour
 
     public float TouchDelay; // seconds that a plate won't respond touch
     internal abstract void DetachFood(SunbanEumsik SunbanEumsik);
-    internal abstract void DetachLiquid(TrayLiquidFood SunbanEumsik);
+    internal abstract void DetachLiquid(TrayLiquidFood liquid);
 
     public abstract SunbanEumsik AddFood(EumsikMulchae fgo, float extraRotation = 0, float extraPosition = 0, bool isJubangTableFood = false, bool fastMove = false);
     public abstract SunbanEumsik AddChocolateFood(EumsikMulchae fgo, float extraRotation = 0, float extraPosition = 0, bool isJubangTableFood = false, bool fastMove = false, int chocolateIdx = 0, int chocolateFCount = 0);
@@ -197,25 +197,25 @@ public abstract class SunbanJijum : MonoBehaviour
 
         Singleton<SunbanJojulja>.Instance.ReleaseTouch(foodTouch);
     }
-    internal void SpawnLiquid(TrayLiquidFood SunbanEumsik, MTouch foodTouch)
+    internal void SpawnLiquid(TrayLiquidFood liquid, MTouch foodTouch)
     {
         Debug.Log("spawnLioquid!!");
-        TrayLiquidFoods.Remove(SunbanEumsik);
+        TrayLiquidFoods.Remove(liquid);
 
-        Singleton<EumsikJojulja>.Instance.RemoveFromTableLiquid(SunbanEumsik.Instance);
+        Singleton<EumsikJojulja>.Instance.RemoveFromTableLiquid(liquid.Instance);
 
-        Singleton<EumsikJojulja>.Instance.CreateLiquid(SunbanEumsik.Instance, foodTouch, SunbanEumsik.transform.position, SunbanEumsik.transform.rotation, false, false, 10); //is new Food 조건에  못들어감..
+        Singleton<EumsikJojulja>.Instance.CreateLiquid(liquid.Instance, foodTouch, liquid.transform.position, liquid.transform.rotation, false, false, 10); //is new Food 조건에  못들어감..
 
         Singleton<SunbanJojulja>.Instance.ReleaseTouch(foodTouch);
     }
-    internal void SpawnLiquidI(TrayLiquidFood SunbanEumsik, MTouch foodTouch)
+    internal void SpawnLiquidI(TrayLiquidFood liquid, MTouch foodTouch)
     {
         Debug.Log("spawnLioquid!!");
-        TrayLiquidFoods.Remove(SunbanEumsik);
+        TrayLiquidFoods.Remove(liquid);
 
-        Singleton<EumsikJojulja>.Instance.RemoveFromTableLiquid(SunbanEumsik.Instance);
+        Singleton<EumsikJojulja>.Instance.RemoveFromTableLiquid(liquid.Instance);
         Vector3 worldPoint = Vector3.zero;
-        Singleton<EumsikJojulja>.Instance.CreateLiquid(SunbanEumsik.Instance, foodTouch, worldPoint, SunbanEumsik.transform.rotation, false, false, 10); //is new Food 조건에  못들어감..
+        Singleton<EumsikJojulja>.Instance.CreateLiquid(liquid.Instance, foodTouch, worldPoint, liquid.transform.rotation, false, false, 10); //is new Food 조건에  못들어감..
 
         Singleton<SunbanJojulja>.Instance.ReleaseTouch(foodTouch);
         Debug.Log("spawnLioquid!!" + Singleton<EumsikJojulja>.Instance.tableLiquidFood.Count);
@@ -348,20 +348,20 @@ public abstract class SunbanJijum : MonoBehaviour
         Singleton<EumsikJojulja>.Instance.ClearFoodInstance(SunbanEumsik.Instance);
     }
 
-    internal void AddLiquidFood(TrayLiquidFood SunbanEumsik)
+    internal void AddLiquidFood(TrayLiquidFood liquid)
     {
 
-        if (SunbanEumsik.Spot == this)
+        if (liquid.Spot == this)
         {
             return;
         }
         // detach
-        SunbanEumsik.Spot.DetachLiquid(SunbanEumsik);
+        liquid.Spot.DetachLiquid(liquid);
 
-        SunbanEumsik.SwitchPlate(this);
-        TrayLiquidFoods.Add(SunbanEumsik);
-        SunbanEumsik.transform.parent = transform;
-        Singleton<EumsikJojulja>.Instance.ClearLiquidInstance(SunbanEumsik.Instance);
+        liquid.SwitchPlate(this);
+        TrayLiquidFoods.Add(liquid);
+        liquid.transform.parent = transform;
+        Singleton<EumsikJojulja>.Instance.ClearLiquidInstance(liquid.Instance);
     }
 
     internal void AddFood(EumsikGakChae instance,

@@ -292,7 +292,7 @@ public class BottomTrayParticleItem : MonoBehaviour
 					}
 					else
 					{
-						aimPos = (Vector3)touch.ScreenPositionAtDepthOnCameraPlane ( (Singleton<SunbanJojulja>.Instance.depthLen + 0.5f) + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset , Singleton<SunbanCamera>.Instance.getCam());
+						aimPos = touch.ScreenPositionAtDepthOnCameraPlane ( (Singleton<SunbanJojulja>.Instance.depthLen + 0.5f) + Singleton<GiguJojulja>.Instance.TrayItemDepthOffset , Singleton<SunbanCamera>.Instance.getCam());
 					}
 					
 					pos = Vector3.Lerp (pos, aimPos, lerpT);
@@ -330,7 +330,7 @@ public class BottomTrayParticleItem : MonoBehaviour
 				}
 				else
 				{
-					Vector3 aimPos = (Vector3)touch.ScreenPositionAtDepthOnCameraPlane ( (Singleton<SunbanJojulja>.Instance.depthLen + 0.3f), Singleton<SunbanCamera>.Instance.getCam());
+					Vector3 aimPos = touch.ScreenPositionAtDepthOnCameraPlane ( (Singleton<SunbanJojulja>.Instance.depthLen + 0.3f), Singleton<SunbanCamera>.Instance.getCam());
 					pos = Vector3.Lerp (pos, aimPos, lerpT);
 					curRot = Quaternion.Slerp (curRot, orgRot, lerpT);
 					attachScale = Vector3.Lerp ( attachScale, orgScale, lerpT);

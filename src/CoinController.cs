@@ -30,10 +30,10 @@ public class CoinController : MonoBehaviour
         }
     }
 
-    private bool ButtonTouchFilter(MTouch MTouch)
+    private bool ButtonTouchFilter(MTouch filterTouch)
     {
         RaycastHit hit;
-        return col.Raycast(MTouch.ToRay(), out hit, 1000f);
+        return col.Raycast(filterTouch.ToRay(), out hit, 1000f);
     }   
     public void FallCoin()
     {
